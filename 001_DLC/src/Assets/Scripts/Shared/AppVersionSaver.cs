@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using UnityEngine;
+
+namespace Assets.Scripts.Shared
+{
+    public class ApplicationSettings
+    {
+        public string Version;
+
+        public ApplicationSettings()
+        {
+            Version = "0.0.0";
+        }
+        public ApplicationSettings(string version)
+        {
+            Version = version;
+        }
+    }
+
+    /// <summary>
+    /// Reads Version.xml from streaming assets once and caches the result for later calls.
+    /// </summary>
+    public class AppVersionSaver
+    {
+        private static string temporaryTextFileName = "Version.xml";
+        private static ApplicationSettings _appSettings;
+
+        public static ApplicationSettings AppSettings
+        {
+            get
+            {
+                if (_appSettings == null)
+                {
+                    _appSettings = getAppSettings();
+                }
+                return _appSettings;
+            }
+        }
+
+        private static ApplicationSettings getAppSettings()
+        {
+            ApplicationSettings _app;
+            XmlSerializer _serializer = new XmlSerializer(typeof(ApplicationSettings));
+
+            // Despite the variable name, the file is parsed as XML. File.ReadAllText cannot read
+            // streaming assets on platforms where they are packed, such as Android, and a missing
+            // file throws here, outside the try block.
+            string dataAsJson = File.ReadAllText(Application.streamingAssetsPath + "/" + temporaryTextFileName);
+            using (StringReader reader = new StringReader(dataAsJson))
+            {
+
+                try
+                {
+                    // If the XML fails to deserialize, the version falls back to "0.0.0".
+                    _app = _serializer.Deserialize(reader) as ApplicationSettings;
+                }
+                catch (Exception ex)
+                {
+                    Debug.Log("Error Deserialize ApplicationSettings " + ex.Message);
+                    _app = new ApplicationSettings();
+                }
+            }
+
+            return _app;
+        }
+    }
+}

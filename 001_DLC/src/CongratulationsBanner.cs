@@ -1,0 +1,55 @@
+using UnityEngine;
+using System;
+/// <summary>
+    ///  This class is holder for banner from server.
+    /// </summary>
+    public class CongratulationsBanner
+    {
+        string url = string.Empty;
+        string slot = string.Empty;
+        string bannerType = string.Empty;
+        string bannerSize = string.Empty;
+
+        public string finalUrl = string.Empty;
+        public Vector2 BannerSize = Vector2.zero;
+
+        public CongratulationsBanner()
+        {}
+
+        public CongratulationsBanner(string url, string slot, string bannerType, string bannerSize)
+        {
+            this.url = url;
+            this.slot = slot;
+            this.bannerType = bannerType;
+            this.bannerSize = bannerSize;
+            parseBannerInfo();
+        }
+
+        void parseBannerInfo()
+        {
+            try
+            {
+                // Example: url "u", slot "s", type "t", size "1024x768" gives
+                // "u/?pool=s&disp_t=1&size=1024x768".
+                finalUrl = url + "/?pool=" + slot + "&disp_" + bannerType + "=1&size=" + bannerSize;
+                string[] splittedsBannerSize = bannerSize.Split(new string [] {"x"}, StringSplitOptions.None);
+                // The first number is stored as height and the second as width, and the Vector2
+                // keeps that order.
+                float bannerHight = float.Parse(splittedsBannerSize[0]);
+                float bannerWidth = float.Parse(splittedsBannerSize[1]);
+                // Example: "1024x768" becomes (512, 384); smaller sizes pass through unchanged.
+                if (bannerHight >= 1024 && bannerWidth >= 768)
+                {
+                    //Divide it by 2 , just to fit to screen
+                    bannerHight /= 2;
+                    bannerWidth /= 2;
+                }
+                BannerSize = new Vector2(bannerHight, bannerWidth);
+            }
+            catch
+            {
+                finalUrl = string.Empty;
+                BannerSize = Vector2.zero;
+            }
+        }
+    }

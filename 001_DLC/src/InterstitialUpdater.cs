@@ -1,0 +1,103 @@
+using UnityEngine;
+using DLC;
+using Claw.Android;
+
+/// <summary>
+/// Persistent singleton that decides when interstitials show, with all counters kept in static
+/// fields.
+/// </summary>
+public class InterstitialUpdater : MonoBehaviour {
+
+    public static int FullScreenCounter = 5;
+    private static InterstitialUpdater Instance;
+
+    
+
+    private enum INTERSTITIAL_MODE
+    {
+        ADMOB,
+        MMEDIA
+    }
+
+    private static INTERSTITIAL_MODE CurrrentInterstitialMode;
+
+    /// <summary>
+    /// The mode turns on once the saved counter equals exactly 10.
+    /// </summary>
+    public static bool IsHellFullScreenModeOn
+    {
+        get
+        {
+            return SettingsManager.GetInt("FullScreen_Counter") == 10;
+        }
+    }
+
+    void Awake()
+    {
+        if (Instance != null && Instance != this)
+        {
+            Destroy(this.gameObject);
+        }
+        else
+        {
+            DontDestroyOnLoad(this.gameObject);
+            Instance = this;
+        }
+    }
+
+    /// <summary>
+    /// Cycles 1 to 5 and wraps from 5 to 1, e.g. 3, 4, 5, 1.
+    /// </summary>
+    private static void IncreaseFullcreenCounter()
+    {
+        if (FullScreenCounter == 5)
+            FullScreenCounter = 1;
+        else
+            FullScreenCounter++;
+    }
+
+    public static void ShowInterstitial()
+    {
+        Debug.Log("IS PUZZLE FINISHED = " + Puzzle.IsPuzzleFinished);
+
+        // A no-ads purchase skips everything, including the counting.
+        if (AdsDestroyer.isNoAdsPurchased())
+        {
+            Debug.Log("IS NO ADS PURCAHSED");
+            return;
+        }
+
+        // Shows an ad when the mode is on and the counter is at 5, or when a puzzle is finished in
+        // scene 2.
+        if ((IsHellFullScreenModeOn && FullScreenCounter == 5) || (IsHellFullScreenModeOn && Application.loadedLevel == 2 && Puzzle.IsPuzzleFinished))
+        {
+            Debug.Log("CALLED SHOW ADS !!!!!!!!!!!!!!!!!!!!!!!!!!!!");
+            changeInterstitalQuqeue();
+        }
+
+
+
+
+        // Before the mode is on, each finished puzzle in scene 2 with a connection adds 1, and the
+        // tenth turns the mode on.
+        if (Application.loadedLevel == 2 && InternetStatus.isInternetConnectionPossibleExists() && !IsHellFullScreenModeOn && Puzzle.IsPuzzleFinished)
+        {
+            SettingsManager.SetInt("FullScreen_Counter", SettingsManager.GetInt("FullScreen_Counter") + 1);
+        }
+
+        // The counter advances after the show check, so starting from 5 an ad shows on every fifth
+        // call.
+        if(IsHellFullScreenModeOn)
+            IncreaseFullcreenCounter();
+    }
+
+    private static void changeInterstitalQuqeue()
+    { 
+        {
+                ManagerAdMob.ShowInterstitial();
+            
+        }
+    }
+
+   
+}
