@@ -1,0 +1,248 @@
+// Stand-in for the Unity engine: Application, Screen, Input, Time, Debug and PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        static string persistentPath;
+        static string dataDir;
+
+        /// <summary>Where the game keeps its files; by default a fresh folder for each run. The host may set it.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (persistentPath == null)
+                {
+                    persistentPath = Path.Combine(Path.GetTempPath(), "unity-player-" + Guid.NewGuid().ToString("N"));
+                    Directory.CreateDirectory(persistentPath);
+                }
+                return persistentPath;
+            }
+            set { persistentPath = value; Directory.CreateDirectory(value); PlayerPrefs.Reload(); }
+        }
+
+        /// <summary>The game's data folder: by default the repository's Assets folder. The host may set it.</summary>
+        public static string dataPath
+        {
+            get
+            {
+                if (dataDir == null)
+                {
+                    for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                        if (File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj"))) { dataDir = Path.Combine(d.FullName, "Assets"); break; }
+                    if (dataDir == null) dataDir = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+                }
+                return dataDir;
+            }
+            set { dataDir = value; }
+        }
+
+        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static string version { get; set; } = "1.0";
+        public static string bundleIdentifier { get; set; } = "com.example.puzzles";
+        public static string identifier { get { return bundleIdentifier; } }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static int loadedLevel { get; internal set; }
+        public static string loadedLevelName { get; internal set; } = "loader";
+        public static bool isLoadingLevel { get { return false; } }
+        public static int levelCount { get { return Engine.LevelNames.Length; } }
+        /// <summary>Set once Quit was called.</summary>
+        public static bool isQuitting { get; internal set; }
+        /// <summary>The URLs the game asked to open, last one last.</summary>
+        public static readonly List<string> OpenedURLs = new List<string>();
+
+        public static void LoadLevel(int index) { Engine.RequestLevel(index); }
+        public static void LoadLevel(string name) { Engine.RequestLevel(Array.IndexOf(Engine.LevelNames, name)); }
+
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            isQuitting = true;
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL " + url);
+            OpenedURLs.Add(url);
+        }
+    }
+
+    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1024;
+        public static int height { get; set; } = 768;
+        public static float dpi { get; set; } = 160f;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+    }
+
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, Q = 113, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<int> buttonsDown = new HashSet<int>();
+        static readonly HashSet<int> buttons = new HashSet<int>();
+        static int pressFrame = -1;
+
+        public static Vector3 mousePosition { get; set; }
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static int touchCount { get { return 0; } }
+
+        /// <summary>Host: the key goes down in the next frame (GetKeyDown is true during that frame only).</summary>
+        public static void PressKey(KeyCode key) { Expire(); down.Add(key); held.Add(key); pressFrame = Time.frameCount + 1; }
+        /// <summary>Host: the mouse button goes down in the next frame.</summary>
+        public static void PressMouseButton(int button) { Expire(); buttonsDown.Add(button); buttons.Add(button); pressFrame = Time.frameCount + 1; }
+        /// <summary>Host: releases every key and button.</summary>
+        public static void ReleaseAll() { down.Clear(); held.Clear(); buttonsDown.Clear(); buttons.Clear(); }
+
+        internal static void Reset() { ReleaseAll(); mousePosition = Vector3.zero; }
+
+        static void Expire()
+        {
+            if (Time.frameCount > pressFrame) { down.Clear(); buttonsDown.Clear(); }
+        }
+
+        public static bool GetKeyDown(KeyCode key) { Expire(); return Time.frameCount == pressFrame && down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetMouseButtonDown(int button) { Expire(); return Time.frameCount == pressFrame && buttonsDown.Contains(button); }
+        public static bool GetMouseButton(int button) { return buttons.Contains(button); }
+        public static bool GetMouseButtonUp(int button) { return false; }
+    }
+
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; } = 1f / 30f;
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup { get { return Engine.RealTime; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        static readonly object gate = new object();
+        /// <summary>Every line logged since the last Engine.Reset, with its type.</summary>
+        public static readonly List<KeyValuePair<LogType, string>> Lines = new List<KeyValuePair<LogType, string>>();
+        /// <summary>Whether log lines are also printed to the console.</summary>
+        public static bool ToConsole = true;
+
+        public static bool isDebugBuild { get { return true; } }
+
+        static void Write(LogType type, string text)
+        {
+            lock (gate)
+            {
+                Lines.Add(new KeyValuePair<LogType, string>(type, text));
+                if (ToConsole) (type == LogType.Log ? Console.Out : Console.Error).WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            }
+        }
+
+        internal static void Clear() { lock (gate) Lines.Clear(); }
+
+        public static void Log(object message) { Write(LogType.Log, message?.ToString() ?? "Null"); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message?.ToString() ?? "Null"); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write(LogType.Error, message?.ToString() ?? "Null"); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString()); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+    }
+
+    /// <summary>Player preferences, kept in a file under persistentDataPath so that a second start sees them.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string loadedFrom;
+
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+        internal static void Reload() { values = null; }
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                string path = FilePath;
+                if (values != null && loadedFrom == path) return values;
+                values = new Dictionary<string, object>();
+                loadedFrom = path;
+                if (File.Exists(path))
+                    foreach (string line in File.ReadAllLines(path))
+                    {
+                        string[] p = line.Split(new[] { '\t' }, 3);
+                        if (p.Length < 3) continue;
+                        string key = Uri.UnescapeDataString(p[1]), raw = Uri.UnescapeDataString(p[2]);
+                        values[key] = p[0] == "i" ? int.Parse(raw, CultureInfo.InvariantCulture)
+                            : p[0] == "f" ? float.Parse(raw, CultureInfo.InvariantCulture) : (object)raw;
+                    }
+                return values;
+            }
+        }
+
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetFloat(string key, float value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static void DeleteAll() { Values.Clear(); }
+
+        public static void Save()
+        {
+            var lines = Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(p.Key) + "\t"
+                + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+            File.WriteAllLines(FilePath, lines);
+        }
+    }
+
+    public static class QualitySettings { public static int vSyncCount { get; set; } }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
+        public static string deviceModel { get { return "stand-in"; } }
+        public static int systemMemorySize { get { return 2048; } }
+    }
+}

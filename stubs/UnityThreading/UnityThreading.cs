@@ -1,0 +1,71 @@
+// Stand-in for the UnityThreading plug-in: CreateThread runs its action on a real worker thread, and
+// Dispatcher.Dispatch runs an action on the main thread in the next frame.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+
+namespace UnityThreading
+{
+    public class ActionThread
+    {
+        readonly Thread thread;
+        public ActionThread(Action<ActionThread> action)
+        {
+            thread = new Thread(() =>
+            {
+                try { action(this); }
+                catch (Exception e) { Debug.LogException(e); }
+            }) { IsBackground = true };
+        }
+        public bool IsAlive { get { return thread.IsAlive; } }
+        public void Start() { thread.Start(); }
+        public void Abort() { }
+        public bool Join(int milliseconds) { return thread.Join(milliseconds); }
+    }
+
+    public class Dispatcher
+    {
+        internal readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
+        public void Dispatch(Action action) { queue.Enqueue(action); }
+        public int TaskCount { get { return queue.Count; } }
+    }
+}
+
+public class UnityThreadHelper : MonoBehaviour
+{
+    static readonly UnityThreading.Dispatcher dispatcher = new UnityThreading.Dispatcher();
+    static UnityThreadHelper instance;
+
+    // The helper object that drains the queue lives on the main thread, created on first use there.
+    static void EnsureHelper()
+    {
+        if (instance == null && Thread.CurrentThread == Engine.MainThread)
+        {
+            var go = new GameObject("[UnityThreadHelper]");
+            DontDestroyOnLoad(go);
+            instance = go.AddComponent<UnityThreadHelper>();
+        }
+    }
+
+    public static UnityThreading.Dispatcher Dispatcher { get { EnsureHelper(); return dispatcher; } }
+
+    public static UnityThreading.ActionThread CreateThread(Action<UnityThreading.ActionThread> action)
+    {
+        EnsureHelper();
+        var thread = new UnityThreading.ActionThread(action);
+        thread.Start();
+        return thread;
+    }
+
+    public static UnityThreading.ActionThread CreateThread(Action action) { return CreateThread(t => action()); }
+
+    void Update()
+    {
+        while (dispatcher.queue.TryDequeue(out Action action))
+        {
+            try { action(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+    }
+}
