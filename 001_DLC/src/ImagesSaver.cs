@@ -59,8 +59,8 @@ public class ImagesSaver : MonoBehaviour
         Debug.Log("Copying prepackaged picture set: '" + pictureSet.Alias + "'");
         foreach (Picture picture in pictureSet.Pictures)
         {
-            yield return StartCoroutine(copyFileContents(URLManager.GetPrepackagedPicturePath(picture, true), URLManager.GetPrepackagedPicturePath(picture, true, true)));
-            yield return StartCoroutine(copyFileContents(URLManager.GetPrepackagedPicturePath(picture, false), URLManager.GetPrepackagedPicturePath(picture, false, true)));
+            yield return StartCoroutine(copyFileContents(URLManager.GetPrepackagedPicturePath(picture, true, false), URLManager.GetPrepackagedPicturePath(picture, true, true)));
+            yield return StartCoroutine(copyFileContents(URLManager.GetPrepackagedPicturePath(picture, false, false), URLManager.GetPrepackagedPicturePath(picture, false, true)));
         }
 
         yield return null;

@@ -30,7 +30,7 @@ public class PreviewPageHelper : IDisposable
         {
 
             PictureSet activeSet = Content.GetActivePictureSet();
-            previewPage = PackageSelectorBuilder.instance.CreatePreview(activeSet);
+            previewPage = PackageSelectorBuilder.instance.CreatePreview(activeSet, true);
             previewPage.name = "Preview_" + activeSet.Alias;
             ShowcasePage = GameObject.Find("Page_" + activeSet.Alias);
 

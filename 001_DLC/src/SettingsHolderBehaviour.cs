@@ -1,4 +1,3 @@
-using BackButtonHelperClass;
 using UnityEngine;
 
 public class SettingsHolderBehaviour : MonoBehaviour

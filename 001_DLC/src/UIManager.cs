@@ -512,7 +512,7 @@ public class UIManager : MonoBehaviour {
 					useMode = i;
 			
 			GameState.SetIndex(index);
-			GameState.PicturePackageAlias = lastUsedPicture.PictureSetAlias;
+			GameState.PictureSetAlias = lastUsedPicture.PictureSetAlias;
 			GameState.Mode = useMode;
 
 			bool isChildPack = Content.GetPictureSet(lastUsedPicture.PictureSetAlias).isPackageChild;

@@ -328,7 +328,7 @@ namespace DLC
         {
             if (System.IO.File.Exists(pictureSet.ArchivePath))
             {
-                UnZip.unZipFile(pictureSet.ArchivePath, Analytics.URLManager.ArchivesRoot, pictureSet.Alias, UnZipCompleted);
+                UnZip.unZipFile(pictureSet.ArchivePath, URLManager.ArchivesRoot, pictureSet.Alias, UnZipCompleted);
             }
             else
             {

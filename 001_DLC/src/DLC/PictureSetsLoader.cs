@@ -21,7 +21,11 @@ namespace DLC
         /// BANNER is fixed at 2, so SET is 0, 1 is unused and BANNERS_SET is 3.
         /// </summary>
         BANNER = 2,
-        BANNERS_SET
+        BANNERS_SET,
+        PICTURE_SET = SET,
+        PACKAGE = SET,
+        PACK_OF_PICTURES = SET,
+        UNDEFINED = -1
     }
 	public enum PictureSetStatus
 	{

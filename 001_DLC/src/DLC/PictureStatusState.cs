@@ -9,5 +9,6 @@ namespace DLC {
 		STARTED = 1, 
 		COMPLETED = 2, 
 		RESTARTED = 3, 
-		LOCKED = 4 };
+		LOCKED = 4,
+		NOT_COMPLETED = 5 };
 }

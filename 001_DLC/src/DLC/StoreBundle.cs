@@ -16,7 +16,6 @@ namespace DLC
         public bool SuppressAutoload = false;
 
         [XmlElement("Items")]
-        [XmlArrayItem("Item")]
         public string[] ItemsID;
 
         public StoreBundle()

@@ -26,7 +26,6 @@ namespace DLC
 		public StoreSectionContentType ContentType;
 
 		[System.Xml.Serialization.XmlElement("Content")]
-		[System.Xml.Serialization.XmlArrayItem("ContentItem")]
 		public string[] ContentIDs;
 
 		public StoreSection()
