@@ -194,9 +194,6 @@ public class BackButtonHelper : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Q))
-        {
-            ExitFromApplication();
-        }
+        computeBackButtonEvent();
     }
 }

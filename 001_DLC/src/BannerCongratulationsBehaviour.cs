@@ -145,7 +145,21 @@ public class BannerCongratulationsBehaviour : MonoBehaviour, IHaveTexture
         Application.OpenURL(redirectUrl);
     }
 
+    /// <summary>
+    /// The answer is a promotion: the banner image to load and the link a tap opens.
+    /// </summary>
     void onDownloadFinish(string serverAnswer)
     {
+        try
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(PromotionStorage));
+            PromotionStorage storage = (PromotionStorage)serializer.Deserialize(XmlReader.Create(new System.IO.StringReader(serverAnswer)));
+            redirectUrl = storage.promotion.click;
+            _imageUrl = storage.promotion.ImageUrl;
+        }
+        catch (System.InvalidOperationException e)
+        {
+            Debug.LogWarning("Promotion answer could not be read: " + e.Message);
+        }
     }
 }

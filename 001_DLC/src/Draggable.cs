@@ -222,6 +222,7 @@ public class Draggable : UIDragDropItem
 
         base.OnDragDropStart();
 
+        originalPosition = mTrans.position;
         puzzlePiece.pickUpAt(getPointerPosition());
         // Cleared after pickUpAt, so moved reflects only this drag.
         puzzlePiece.moved = false;

@@ -40,7 +40,7 @@ public class EasedSnap : MonoBehaviour
     IEnumerator snapCorounite(Vector2 _target)
     {
         yield return new WaitForSeconds(0.05f);
-        piece.easingRotation(target);
+        piece.easingRotation(_target);
     }
 
     void Update()

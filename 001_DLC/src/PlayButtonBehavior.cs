@@ -18,7 +18,7 @@ public class PlayButtonBehavior : MonoBehaviour
         {
             // Resumes a picture that is already STARTED in the current mode. Any other status
             // starts a fresh game.
-            if (Content.GetActivePictureSet().Pictures[GameState.GetIndex()].GetStatus(GameState.Mode) == PictureStatusState.STARTED)
+            if (Content.GetActivePictureSet().GetAvailablePicture(GameState.GetIndex()).GetStatus(GameState.Mode) == PictureStatusState.STARTED)
             {
                 return false;
             }

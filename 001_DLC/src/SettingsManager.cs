@@ -19,6 +19,7 @@ public static class SettingsManager
     public static string IsEmbededPackageOpen = "is_embeded_package_open";
     public static string FirstGameRunDate = "first_game_run_date";
     public static string WasPurchase = "was_purchase";
+    public static string PurchaseWindowExpired = "purchase_window_expired";
     public static string InGameTime = "in_game_time";
     public static string IsFirstPurchaseSend = "is_first_purchase_send";
     public const string FACEBOOK_INSTALL_EVENT_TRACKED = "install_facebook";

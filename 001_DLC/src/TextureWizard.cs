@@ -60,7 +60,9 @@ public static class TextureWizard
 	public static bool PreparationRequired(float overlap,int seed, string victimTexturePath)
 	{
 		// True when grid size, seed and path match the last preparation; overlap is not compared.
-		return _xPieces==PuzzleGrid.X && _yPieces==PuzzleGrid.Y && _seed==seed && _path==victimTexturePath;
+		bool same = _xPieces==PuzzleGrid.X && _yPieces==PuzzleGrid.Y && _seed==seed && _path==victimTexturePath;
+		_path=victimTexturePath;
+		return same;
 	}
 	
 	// -------------------------------------
@@ -69,7 +71,6 @@ public static class TextureWizard
 
     public static void LoadTexture(Texture2D victimTexture, string victimTexturePath)
 	{
-		_path=victimTexturePath;
         originalTexture = victimTexture.Crop(PuzzleGrid.X, PuzzleGrid.Y);
         TextureScale.Bilinear(originalTexture, PuzzleGrid.getGridPixelWidth(), PuzzleGrid.getGridPixelHeight());
     }

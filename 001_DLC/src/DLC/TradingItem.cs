@@ -55,13 +55,10 @@ namespace DLC
             get
             {
                 if (!string.IsNullOrEmpty(ProductID))
-                    try
-                    {
-                        return "5";
-                    }
-                    finally
-                    {
-                    }
+                {
+                    string localizedCost = UnityPluginsPurchase.Instance.getCost(ProductID);
+                    return string.IsNullOrEmpty(localizedCost) ? "$" + Cost.ToString() : localizedCost;
+                }
 
                 return string.Empty;
             }

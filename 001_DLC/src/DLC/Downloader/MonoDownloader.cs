@@ -63,8 +63,8 @@ namespace DLC.Downloader
 
         public DownloaderTask StartDownload(string from, string to, DownloaderTask.TaskFinished callback)
         {
-            // A URL already queued, active or finishing returns the existing task, and the new
-            // callback is not attached to it.
+            // A URL already queued, active, finishing or waiting for a retry is not queued again,
+            // and the new callback is not attached to it.
             if (!HasTask(from))
             {
                 // Create directory first
@@ -163,7 +163,7 @@ namespace DLC.Downloader
 
         public bool HasTask(string key)
         {
-            return _active.ContainsKey(key) || _scheduled.ContainsKey(key) || _completed.Contains(key);
+            return _active.ContainsKey(key) || _scheduled.ContainsKey(key) || _completed.Contains(key) || _failed.ContainsKey(key);
         }
     }
 }

@@ -24,8 +24,8 @@ namespace Assets.Scripts.Shared.Statistics
                 + isRotating;
             tempTime = GetBestTime();
             Debug.Log("Statistics BestGameTime UpdateBestTime try update best time "+ tempKey+" old "+ tempTime+" new "+newTime);
-            // Stores only when the new time is strictly smaller than the stored value.
-            if (tempTime > newTime)
+            // Stores the first time, then only a strictly smaller one.
+            if (!SettingsManager.HasKey(tempKey) || tempTime > newTime)
             {
                 SettingsManager.SetInt(tempKey, newTime);
             }

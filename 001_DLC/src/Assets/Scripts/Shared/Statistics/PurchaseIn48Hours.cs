@@ -121,15 +121,15 @@ namespace Assets.Scripts.Shared.Statistics
             get
             {
                 // A missing key is written as false first, so even a read persists a value.
-                if (!SettingsManager.HasKey(SettingsManager.WasPurchase))
+                if (!SettingsManager.HasKey(SettingsManager.PurchaseWindowExpired))
                 {
-                    SettingsManager.SetBoolean(SettingsManager.WasPurchase, false);
+                    SettingsManager.SetBoolean(SettingsManager.PurchaseWindowExpired, false);
                 }
-                return SettingsManager.GetBoolean(SettingsManager.WasPurchase);
+                return SettingsManager.GetBoolean(SettingsManager.PurchaseWindowExpired);
             }
             set
             {
-                SettingsManager.SetBoolean(SettingsManager.WasPurchase, value);
+                SettingsManager.SetBoolean(SettingsManager.PurchaseWindowExpired, value);
             }
         }
 

@@ -33,6 +33,7 @@ namespace Assets.Scripts.Shared.Statistics
         void Awake()
         {
             sharedInstance = this;
+            data = ScriptableObject.CreateInstance<StatisticsData>();
             DontDestroyOnLoad(gameObject);
 
         }
