@@ -51,6 +51,10 @@ public class ImagesSaver : MonoBehaviour
             Content.AddSection(section);
         }
 
+        // Marks the copy done for this version, so later starts restore the saved catalogue.
+        SettingsManager.SetInt(SettingsManager.packagesVersion, packagesVersion);
+        SettingsManager.SetBoolean(SettingsManager.isPackagesPreprocessed, true);
+
         yield return StartCoroutine(startGame());
     }
 

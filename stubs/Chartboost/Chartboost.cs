@@ -23,7 +23,7 @@ namespace ChartboostSDK
         public void SetIOSAppSecret(string secret) { iOSAppSecret = secret; }
     }
 
-    public static class Chartboost
+    public class Chartboost : MonoBehaviour
     {
         static readonly HashSet<string> cached = new HashSet<string>();
         /// <summary>How many interstitials were shown, for a host to read.</summary>

@@ -217,7 +217,7 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return null;
             string stem = Path.GetFileName(path);
             foreach (string file in Directory.GetFiles(dir))
-                if (Path.GetFileNameWithoutExtension(file) == stem && !file.EndsWith(".meta")) return file;
+                if ((Path.GetFileName(file) == stem || Path.GetFileNameWithoutExtension(file) == stem) && !file.EndsWith(".meta")) return file;
             return null;
         }
 
