@@ -1,0 +1,76 @@
+using System.IO;
+using System.Linq;
+using DLC;
+using DLC.Marshalling;
+using UnityEngine;
+using Xunit;
+
+public class CatalogueTests : EngineTest
+{
+    [Fact]
+    public void FirstRunInstallsPrepackedSetsAndSecondRunRestoresThem()
+    {
+        RunLoader();
+        PictureSet set = Content.GetPictureSet("BrightColors");
+        Assert.Equal(PictureSetStatus.AVAILABLE, set.Status);
+        Assert.True(set.FilesFound);
+        Assert.True(File.Exists(LocalFile("Content_v2.xml")));
+
+        // A second start: the saved catalogue is loaded, nothing is copied again.
+        File.Delete(set.Pictures[1].TexturePath);
+        Engine.Reset();
+        Content.Instance = null;
+        SetStatic(typeof(ContentLoader), "_initialized", false);
+        RunLoader();
+        Assert.True(Content.GetPictureSet("BrightColors").FilesFound, "a set with a missing file is copied again");
+        Assert.Equal(new[] { "BrightColors" }, Content.Regular.Keys.ToArray());
+    }
+
+    [Fact]
+    public void FetchMergesTheServerCatalogueAndSavesIt()
+    {
+        RunLoader();
+        FetchCatalogue();
+
+        Assert.Equal(new[] { "Animals", "BrightColors", "Flowers" }, Content.Regular.Keys.OrderBy(k => k).ToArray());
+        Assert.Equal(PictureSetStatus.AVAILABLE, Content.GetPictureSet("Animals").Status);
+        Assert.Equal(PictureSetStatus.NOT_DOWNLOADED, Content.GetPictureSet("Flowers").Status);
+        Assert.True(Content.GetPictureSet("Flowers").IsPaid);
+        Assert.Equal(3, Content.Instance.StoreSections.Count);
+        Assert.Equal("Get the Flowers set", Content.GetOffersFor("t1").Single().Text);
+
+        // The saved catalogue loads back equal.
+        Content saved = Content.Instance;
+        Content.Instance = null;
+        ContentLoader.Load();
+        Assert.NotSame(saved, Content.Instance);
+        Assert.Equal(saved.PictureSets.Keys.OrderBy(k => k), Content.Instance.PictureSets.Keys.OrderBy(k => k));
+        Assert.Equal(saved.StoreSections["premium"].ContentIDs, Content.Instance.StoreSections["premium"].ContentIDs);
+        Assert.Equal(StoreSectionContentType.BANNER, Content.Instance.StoreSections["news"].ContentType);
+        Assert.Equal(PictureSetStatus.AVAILABLE, Content.GetPictureSet("Animals").Status);
+        Assert.Equal("com.example.puzzles.subscription", Content.Instance.subscriptionItems["sub1"].ProductID);
+        Assert.Equal(2.99f, Content.Instance.subscriptionItems["sub1"].Cost);
+        Assert.Equal(0.99f, Content.Instance.TradingItems["t1"].Cost);
+        Assert.True(Content.GetPictureSet("Flowers").Pictures[0].IsStrictlyFree);
+    }
+
+    [Fact]
+    public void NewerVersionsReplaceAndMissingKindsAreRemoved()
+    {
+        Content content = ContentStoreParser.Parse(File.ReadAllText(ServerFile("packages.your.puzzles.droid.v16.json")), new Content());
+        string newer = "{\"picture_sets\":[{\"package_id\":\"Animals\",\"version\":2,\"name\":\"Wild animals\",\"size\":2,\"availability\":true}],"
+            + "\"sections\":[{\"section_id\":\"free\",\"version\":1,\"name\":\"Changed\",\"content_type\":\"SET\",\"items\":[\"Animals\"]}]}";
+        content = ContentStoreParser.Parse(newer, content);
+
+        Assert.Equal(new[] { "Animals" }, content.PictureSets.Keys.ToArray());
+        Assert.Equal("Wild animals", content.PictureSets["Animals"].Name);
+        Assert.Equal("Free Puzzles", content.StoreSections["free"].Name);
+        Assert.Empty(content.TradingItems);
+        Assert.Empty(content.SoundTracks);
+    }
+
+    internal static string ServerFile(string name)
+    {
+        return Path.Combine(ContentServer.StaticFileServer.SampleRoot(), "Puzzles", name);
+    }
+}
