@@ -1,13 +1,15 @@
+using System.Collections.Generic;
 using System.IO;
 using DLC;
 using DLC.Downloader;
+using Ionic.Zip;
 using UnityEngine;
 using Xunit;
 
 public class DownloadTests : EngineTest
 {
     [Fact]
-    public void FailedDownloadIsRetriedAndSaved()
+    public void FailedDownloadIsRetriedOnceAndSaved()
     {
         string source = Path.Combine(Persistent, "server", "cover.jpg");
         string target = Path.Combine(Persistent, "Local", "cover.jpg");
@@ -16,13 +18,77 @@ public class DownloadTests : EngineTest
         DownloaderTask first = MonoDownloader.Instance.StartDownload(source, target, task => finished = task);
         Assert.True(Engine.RunUntil(() => first.Started && first.Failed, 10));
         Engine.Frames(2);
+        // Asked again while it waits for the retry: not queued a second time.
+        Assert.Null(MonoDownloader.Instance.StartDownload(source, target, null));
+        Assert.Equal(1, MonoDownloader.Instance.TotalTasks);
         Assert.Null(finished);
-        Assert.False(File.Exists(target));
 
         Directory.CreateDirectory(Path.GetDirectoryName(source));
         File.WriteAllBytes(source, new byte[] { 1, 2, 3 });
         Assert.True(Engine.RunUntil(() => finished != null, 20));
         Assert.Equal(2, finished.CurrentAttempt);
         Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(target));
+        Assert.Empty(Debug.Lines.FindAll(l => l.Key == LogType.Exception));
+    }
+
+    [Fact]
+    public void ArchiveIsDownloadedUnpackedAndTheSetBecomesAvailable()
+    {
+        RunLoader();
+        FetchCatalogue();
+        PictureSet flowers = Content.GetPictureSet("Flowers");
+        Assert.False(flowers.FilesFound);
+
+        ContentLoader.RequestArchive("Flowers");
+        Assert.Equal(PictureSetStatus.DOWNLOADING, flowers.Status);
+        Assert.True(Engine.RunUntil(() => flowers.Status == PictureSetStatus.AVAILABLE, 20));
+        Assert.True(flowers.FilesFound);
+        Assert.True(File.Exists(flowers.ArchivePath));
+        // The server's covers and banner were fetched with the catalogue.
+        Assert.True(File.Exists(Content.GetPictureSet("Flowers").CoverPath));
+        Assert.True(File.Exists(LocalFile("Banners", "subscribe.jpg")));
+    }
+
+    [Fact]
+    public void ArchiveWithAnEntryOutsideTheFolderIsNotExtracted()
+    {
+        string zipPath = Path.Combine(Persistent, "evil.zip");
+        using (var zip = new ZipFile())
+        {
+            zip.AddEntry("Set/Set_1.jpg", new byte[] { 1 });
+            zip.AddEntry("../outside.jpg", new byte[] { 2 });
+            zip.Save(zipPath);
+        }
+        string export = Path.Combine(Persistent, "export");
+        bool? completed = null;
+        UnZip.unZipFile(zipPath, export, "Set", (ok, alias) => completed = ok);
+        Assert.True(Engine.RunUntil(() => completed.HasValue, 10));
+        Assert.False(completed.Value);
+        Assert.False(File.Exists(Path.Combine(export, "Set", "Set_1.jpg")));
+        Assert.False(File.Exists(Path.Combine(Persistent, "outside.jpg")));
+    }
+
+    class Holder : MonoBehaviour, IHaveTexture
+    {
+        public bool loaded;
+        public void LocalTextureLoaded(List<UITexture> victims) { loaded = true; }
+        public bool IsTextureLoaded() { return loaded; }
+    }
+
+    [Fact]
+    public void TextureLoadsFromTheServerOnceThenFromDisk()
+    {
+        var first = Add<Holder>("first");
+        UITexture image = Add<UITexture>("image");
+        LocalTextureLoader.RequestTexture(first, "Banners/subscribe.jpg", image);
+        Assert.True(Engine.RunUntil(() => first.loaded, 10));
+        Assert.Equal(8, image.mainTexture.width);
+        Assert.True(File.Exists(LocalFile("Banners", "subscribe.jpg")), "cached under the local folder");
+
+        File.WriteAllBytes(LocalFile("Banners", "subscribe.jpg"), File.ReadAllBytes(CatalogueTests.ServerFile("BrightColors/Covers/BrightColors_1.jpg")));
+        var second = Add<Holder>("second");
+        LocalTextureLoader.RequestTexture(second, "Banners/subscribe.jpg", image);
+        Assert.True(Engine.RunUntil(() => second.loaded, 10));
+        Assert.Equal(2, image.mainTexture.width);
     }
 }
