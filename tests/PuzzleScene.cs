@@ -40,7 +40,7 @@ public sealed class PuzzleScene
         scroller.gameObject.AddComponent<UIDragDropContainer>().reparentTarget = s.Grid.transform;
 
         s.Hint = EngineTest.Add<UIToggle>("Hint Button", root).gameObject.AddComponent<ButtonHintBehaviour>();
-        s.Hint.hintImage = EngineTest.Add<BackgroundHint>("Hint", root);
+        s.Hint.hintImage = EngineTest.Add<BackgroundHint>("HintImage", root);
         UIToggle filterToggle = EngineTest.Add<UIToggle>("Filter Button", root);
         filterToggle.gameObject.AddComponent<UIButton>();
         filterToggle.gameObject.AddComponent<BoxCollider>();

@@ -60,4 +60,80 @@ public class PuzzleTests : EngineTest
         Assert.True(scene.Congratulations.gameObject.activeSelf);
         Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.LOAD_PREVIOUSSCENE, BackButtonHelper.CurrentState);
     }
+
+    [Fact]
+    public void HalfDoneGameComesBackTheSameAfterANewStart()
+    {
+        ChoosePicture(1);
+        PuzzleScene scene = PuzzleScene.Load();
+        int size = scene.Puzzle.getSize();
+        scene.DropInOwnCell(scene.Piece(0));
+        scene.Drop(scene.Piece(1), PuzzleGrid.indexToCoordinates(2));
+        Vector2 placed = scene.Piece(1).getCoordinates();
+
+        // A new start: the level's objects are gone and the game is continued.
+        Engine.Reset();
+        GameState.isStartedNewGame = false;
+        scene = PuzzleScene.Load();
+        Assert.Equal(size, scene.Puzzle.getSize());
+        Assert.True(scene.Piece(0).locked);
+        Assert.True(scene.Piece(1).onField);
+        Assert.False(scene.Piece(1).locked);
+        Assert.Equal(placed, scene.Piece(1).getCoordinates());
+        Assert.Equal(size - 2, scene.Puzzle.getPieces().Count(p => !p.onField));
+
+        SavedGameFile started = SaveGameManager.LoadSavedGamesList().Single();
+        Assert.Equal("BrightColors", started.packageCode);
+        Assert.Equal(1, started.difficulty);
+        Assert.False(started.completed);
+    }
+
+    [Fact]
+    public void RotatedPieceLocksOnlyOnceTurnedUpright()
+    {
+        ChoosePicture(0);
+        PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled = true;
+        GameState.SetRotation(true);
+        PuzzleScene scene = PuzzleScene.Load();
+        PuzzlePiece piece = scene.Puzzle.getPieces().First(p => !p.pieceRotation.IsNormal && p.isBorderPiece());
+
+        scene.DropInOwnCell(piece);
+        Assert.True(piece.onField);
+        Assert.False(piece.locked);
+        for (int turns = 0; turns < 4 && !piece.pieceRotation.IsNormal; turns++)
+        {
+            UICamera.Click(piece.getGo());
+            Engine.Frames(15);
+        }
+        Assert.True(piece.pieceRotation.IsNormal);
+        Assert.True(piece.locked);
+        // A locked piece no longer turns.
+        UICamera.Click(piece.getGo());
+        Engine.Frames(15);
+        Assert.True(piece.pieceRotation.IsNormal);
+    }
+
+    [Fact]
+    public void HintAndWholePictureViewShowThePicture()
+    {
+        ChoosePicture(0);
+        PuzzleScene scene = PuzzleScene.Load();
+        Assert.Same(TextureWizard.originalTexture, scene.Hint.hintImage.GetTexture());
+
+        UICamera.Click(scene.Hint.gameObject);
+        Assert.True(SaveGameManager.state.hintVisible);
+        Assert.Equal(1f, scene.Hint.hintImage.GetComponent<UITexture>().color.a);
+        UICamera.Click(scene.Hint.gameObject);
+        Assert.Equal(0f, scene.Hint.hintImage.GetComponent<UITexture>().color.a);
+
+        UIToggle whole = Add<UIToggle>("Whole Picture", scene.Root.transform);
+        ButtonCompleteBehavior complete = whole.gameObject.AddComponent<ButtonCompleteBehavior>();
+        EventDelegate.Add(whole.onChange, complete.ChangeStatePicture);
+        Engine.Frames(1);
+        UICamera.Click(whole.gameObject);
+        Assert.False(scene.Field.gameObject.activeSelf);
+        Assert.Equal(1f, scene.Hint.hintImage.GetComponent<UITexture>().color.a);
+        UICamera.Click(whole.gameObject);
+        Assert.True(scene.Field.gameObject.activeSelf);
+    }
 }
