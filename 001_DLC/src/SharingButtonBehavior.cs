@@ -20,16 +20,12 @@ public class SharingButtonBehavior : MonoBehaviour
 
 	void Start()
 	{
-		// When the flag is set, the GSM module check below is skipped entirely.
-		if(NeedDestroyMMSButton)
-		{
-			return;
-		}
-		
-		if(!MMSSender.isGsmModuleExists())
+		// The build version's flag removes the MMS button; without a GSM module it goes too.
+		if(NeedDestroyMMSButton || !MMSSender.isGsmModuleExists())
 		{
 			if(MMMButton != null)
 			{
+				Destroy(MMMButton.gameObject);
 			}
 		}
 	}
