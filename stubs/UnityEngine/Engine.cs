@@ -91,6 +91,15 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        /// <summary>Makes an inactive object, built by the host, a prefab: kept out of the scene, and active when instantiated.</summary>
+        public static GameObject MakePrefab(GameObject template)
+        {
+            template.prefabActive = true;
+            template.keptOnLoad = true;
+            foreach (GameObject go in template.Hierarchy()) GameObject.all.Remove(go);
+            return template;
+        }
+
         /// <summary>Destroys every object and clears timers, time and logs: a new start of the player.</summary>
         public static void Reset()
         {
@@ -106,6 +115,7 @@ namespace UnityEngine
             Application.loadedLevelName = LevelNames[0];
             Application.isQuitting = false;
             Input.Reset();
+            Resources.ClearRegistered();
             PlayerPrefs.Reload();
             Debug.Clear();
         }

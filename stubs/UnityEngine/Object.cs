@@ -237,8 +237,9 @@ namespace UnityEngine
         {
             if (name.Contains("/"))
             {
+                // A leading '/' asks for a root object; otherwise the path may start anywhere.
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in all.Where(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy))
+                foreach (GameObject root in all.Where(g => (!name.StartsWith("/") || g.transform.parent == null) && g.name == parts[0] && g.activeInHierarchy).ToArray())
                 {
                     Transform t = root.transform.Find(parts[1]);
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;

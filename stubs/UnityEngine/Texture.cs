@@ -210,6 +210,12 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
+        static readonly System.Collections.Generic.Dictionary<string, Object> registered = new System.Collections.Generic.Dictionary<string, Object>();
+
+        /// <summary>Host: an asset of the project that is not written as a file here (a prefab with an inner layout, built by the host).</summary>
+        public static void Register(string path, Object asset) { registered[path] = asset; }
+
+        internal static void ClearRegistered() { registered.Clear(); }
 
         static string Find(string path)
         {
@@ -226,6 +232,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
+            if (registered.TryGetValue(path, out Object asset)) return type.IsInstanceOfType(asset) ? asset : null;
             string file = Find(path);
             if (file == null) return null;
             string ext = Path.GetExtension(file).ToLowerInvariant();
