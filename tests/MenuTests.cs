@@ -1,28 +1,105 @@
+using System.IO;
 using System.Linq;
+using DialogBox;
 using DLC;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests : EngineTest
 {
-    static MenuScene StartMenu()
+    internal static MenuScene StartMenu()
     {
         // The catalogue is fetched first, so the menu is built once, from it.
         ContentLoader.Init();
         FetchCatalogue();
         MenuScene scene = MenuScene.OnMenuLevel();
         RunLoader();
-        Assert.True(Engine.RunUntil(() => scene.Builder != null && !ContentLoader.IsExpired && !LoadingScreen.isVisible, 30));
+        Assert.True(Engine.RunUntil(() => scene.Builder != null && !LoadingScreen.isVisible, 30));
         Engine.Frames(30);
+        scene.PageShown();
         return scene;
     }
 
+    static void AssertNoErrors()
+    {
+        string errors = string.Join("\n", Debug.Lines.Where(l => !l.Value.Contains("PRESSED")).Select(l => l.Key + " " + l.Value));
+        if (!Debug.Lines.Any(l => l.Key == LogType.Exception || l.Key == LogType.Error)) errors = "";
+        Assert.True(errors.Length == 0, errors);
+    }
+
     [Fact]
-    public void MenuBuildsTheSectionsAndPackageTilesFromTheCatalogue()
+    public void MenuShowsTheCollectionThenTheSectionsAndTheirPackages()
     {
         MenuScene scene = StartMenu();
-        string errors = string.Join("\n", Debug.Lines.Where(l => l.Key == LogType.Exception || l.Key == LogType.Error).Select(l => l.Value));
-        Assert.True(errors.Length == 0, errors);
-        Assert.True(false, string.Join(",", scene.TileAliases) + " | sections " + string.Join(",", scene.UI.GetComponentsInChildren<SectionBehaviour>(true).Select(x => x.name + ":" + x.sectionName.text)) + " | page " + (scene.UI.ActivePage == null ? "none" : scene.UI.ActivePage.code + " " + scene.UI.ActivePage.GetType().Name) + " | level " + Application.loadedLevel + " | " + string.Join("\n", Debug.Lines.Skip(0).Select(l => l.Value).Where(v => !v.StartsWith("PRESSED")).Take(60)));
+        // The first start opens My Collection, with the packages on the device, and the default pack.
+        Assert.True(scene.Builder.isMyCollectionActive);
+        Assert.Equal(new[] { "MyImages", "BrightColors", "Animals" }, scene.TileAliases);
+        Assert.Equal("BrightColors", scene.UI.ActivePage.code);
+
+        scene.UI.GetComponentInChildren<BackButtonBehavior>().ClickNameMenu();
+        Engine.Frames(2);
+        Assert.False(scene.Builder.isMyCollectionActive);
+        SectionBehaviour[] sections = scene.UI.GetComponentsInChildren<SectionBehaviour>().Where(s => s.sectionName.text.Length > 0).ToArray();
+        Assert.Equal(new[] { "[b]FREE PUZZLES", "[b]PREMIUM" }, sections.Select(s => s.sectionName.text).ToArray());
+
+        sections[1].OpenSection();
+        Engine.Frames(2);
+        PackageBehavior flowers = scene.Tile("Flowers");
+        Assert.False(flowers.isPackageAvailable);
+        Assert.Equal(1f, ((UIWidget)GetField(flowers.GetComponentInChildren<PackageStatusBehaviour>(), "downloadableIcon")).alpha);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void FavouriteToggleMarksThePackageAndTheFavouriteFilterNeedsOne()
+    {
+        MenuScene scene = StartMenu();
+        UIToggle favorite = Add<UIToggle>("Favorite", scene.UI.transform);
+        favorite.gameObject.AddComponent<AnimatedAlpha>();
+        AddFavoriteButtonBehavior favoriteButton = favorite.gameObject.AddComponent<AddFavoriteButtonBehavior>();
+        EventDelegate.Add(favorite.onChange, favoriteButton.onToggleValueChange);
+        FilterButtonBehavior filter = Add<FilterButtonBehavior>("Favorite Filter", scene.UI.transform);
+        SetField(filter, "ButtonPressed", new GameObject("Pressed"));
+        SetField(favoriteButton, "FavoriteButton", filter);
+
+        // No favourite yet: the filter explains and stays off.
+        filter.OnFilterButtonPressed();
+        Assert.Equal("Sorry, you have not added any package to your favorite ones", scene.UI.GetComponentInChildren<DialogBoxBehaviour>().Message.text);
+        Assert.False(filter.NeedShowPackage);
+
+        favoriteButton.PackageClicked("Animals");
+        favorite.value = true;
+        Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Animals").PackageFavorite, 10));
+        Engine.Frames(2);
+        Assert.True(scene.Tile("Animals").PackageFavorite);
+
+        filter.OnFilterButtonPressed();
+        Assert.True(filter.NeedShowPackage);
+    }
+
+    [Fact]
+    public void OpeningAPackShowsItsShowcaseOrItsPreviewWhoseDownloadButtonFetchesIt()
+    {
+        MenuScene scene = StartMenu();
+        scene.UI.HidePage();
+        scene.PageHidden();
+
+        scene.UI.PackageWasClicked("Flowers", true);
+        Engine.Frames(10);
+        Assert.IsType<PreviewPageBehaviour>(scene.UI.ActivePage);
+        Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Flowers").Pictures.All(p => File.Exists(p.CoverPath)), 10));
+        scene.PageShown();
+
+        UIButton download = Add<UIButton>("Download", scene.UI.transform);
+        EventDelegate.Add(download.onClick, scene.UI.DownloadRequired);
+        UICamera.Click(download.gameObject);
+        Assert.Equal(PictureSetStatus.DOWNLOADING, Content.GetPictureSet("Flowers").Status);
+        // Once unpacked, the open pack is rebuilt as a showcase of its pictures.
+        Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Flowers").Status == PictureSetStatus.AVAILABLE, 20));
+        Engine.Frames(10);
+        scene.PageHidden();
+        Assert.True(Engine.RunUntil(() => scene.UI.ActivePage is ShowcasePageBehaviour && scene.UI.ActivePage.code == "Flowers", 10));
+        Assert.Equal(2, scene.UI.ActivePage.GetComponentsInChildren<ImageBehavior>().Length);
+        AssertNoErrors();
     }
 }

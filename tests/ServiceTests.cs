@@ -112,13 +112,13 @@ public class ServiceTests : EngineTest
         // Looping keeps the song; next and previous move along the list.
         UICamera.Click(buttons.StateButtonLoop.gameObject);
         string[] cycle = { "1-compressed.mp3", "1.mp3", "2.mp3" };
-        string current = MusicPlayer.Source.clip.name;
+        int before = MusicPlayer.CurrentSong;
         buttons.SetNextSong();
-        Engine.Frames(2);
-        Assert.Equal(cycle[(System.Array.IndexOf(cycle, current) + 1) % 3], MusicPlayer.Source.clip.name);
+        Assert.Equal((before + 1) % 3, MusicPlayer.CurrentSong);
+        Assert.True(Engine.RunUntil(() => MusicPlayer.Source.clip.name == cycle[(before + 1) % 3], 5));
         buttons.SetPrevSong();
-        Engine.Frames(2);
-        Assert.Equal(current, MusicPlayer.Source.clip.name);
+        Assert.Equal(before, MusicPlayer.CurrentSong);
+        Assert.True(Engine.RunUntil(() => MusicPlayer.Source.clip.name == cycle[before], 5));
         Assert.Equal(MusicPlayer.CurrentSong, SettingsManager.GetInt(SettingsManager.CurrentSong));
         UICamera.Click(buttons.StateButtonMute.gameObject);
         Assert.True(MusicPlayer.Source.mute && MusicPlayer.Source.loop);
