@@ -145,7 +145,9 @@ public sealed class MenuScene
         for (int i = 0; i < GameState.TotalModes; i++)
         {
             UIToggle number = Node<UIToggle>("Number " + i, tablet.transform);
+            number.group = 7;
             number.gameObject.AddComponent<UILabel>();
+            number.gameObject.AddComponent<ModeToggleBehavior>().mode = i;
             Node("Selected", number.transform).AddComponent<AnimatedAlpha>();
         }
         EngineTest.SetField(Difficulty, "TabletNumbersHolder", tablet);

@@ -103,3 +103,80 @@ public class MenuTests : EngineTest
         AssertNoErrors();
     }
 }
+
+public class ChoosingTests : EngineTest
+{
+    // A game of BrightColors' second picture in mode 2, left half done.
+    static void SaveStartedGame()
+    {
+        GameState.PictureSetAlias = "BrightColors";
+        GameState.SetIndex(1);
+        GameState.Mode = 2;
+        SaveGameManager.Reset();
+        SaveGameManager.Save();
+    }
+
+    [Fact]
+    public void ScrollingAndSlidersChooseThePictureModeAndRotationAndTheButtonsFollow()
+    {
+        MenuScene scene = MenuTests.StartMenu();
+        SaveStartedGame();
+        scene.Builder.CreateSpecialPackages();
+        Engine.Frames(5);
+
+        scene.UI.OnScrollerPositionChanged(2);
+        Assert.Equal(1, GameState.GetIndex());
+        Assert.Equal(2, GameState.Mode);
+        Assert.Equal(2f / (GameState.TotalModes - 1), scene.Difficulty.slider.value, 3);
+        Assert.True(scene.Continue.gameObject.activeSelf && scene.NewGame.gameObject.activeSelf);
+
+        scene.Difficulty.slider.value = 0f;
+        Engine.Frames(2);
+        Assert.Equal(0, GameState.Mode);
+        Assert.False(scene.Continue.gameObject.activeSelf);
+        Assert.True(scene.NewGame.gameObject.activeSelf);
+
+        scene.Rotation.GetComponent<UISlider>().value = 1f;
+        Assert.True(GameState.GetRotation());
+        Assert.True(PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled);
+        Assert.Equal("btn_rotation_active", scene.Rotation.GetComponent<UISlider>().thumb.GetComponent<UISprite>().spriteName);
+
+        // A locked picture of a paid set shows the purchase button instead.
+        scene.UI.HidePage();
+        scene.PageHidden();
+        scene.UI.PackageWasClicked("Flowers", true);
+        Engine.Frames(5);
+        scene.PageShown();
+        ContentLoader.RequestArchive("Flowers");
+        Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Flowers").Status == PictureSetStatus.AVAILABLE, 20));
+        Engine.Frames(10);
+        scene.PageHidden();
+        Assert.True(Engine.RunUntil(() => scene.UI.ActivePage is ShowcasePageBehaviour, 20));
+        scene.UI.OnScrollerPositionChanged(2);
+        Assert.True(scene.PurchaseButton.activeSelf);
+        Assert.False(scene.NewGame.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PlayContinuesAndNewGameAsksThenClearsTheSaveBeforeThePuzzleLevelLoads()
+    {
+        MenuScene scene = MenuTests.StartMenu();
+        SaveStartedGame();
+        scene.Builder.CreateSpecialPackages();
+        scene.UI.OnScrollerPositionChanged(2);
+
+        // New game on a started picture asks first.
+        scene.NewGame.Click(true);
+        DialogBox.DialogBoxBehaviour confirm = scene.UI.GetComponentInChildren<DialogBox.DialogBoxBehaviour>();
+        Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.ClOSE_DIALOGBOX, BackButtonHelper.CurrentState);
+        UICamera.Click(confirm.YesButton.gameObject);
+        Assert.True(GameState.isStartedNewGame);
+        Assert.Empty(SaveGameManager.LoadSavedGamesList());
+        Assert.True(Content.LastUsed == Content.GetPictureSet("BrightColors").GetAvailablePicture(1));
+
+        // The preloader's fade ends by starting the game: the puzzle level loads.
+        Object.FindObjectOfType<PreloaderBehavior>().SendMessage("OnPreloaderFullyAnimated");
+        Engine.Frames(2);
+        Assert.Equal(2, Application.loadedLevel);
+    }
+}
