@@ -114,6 +114,8 @@ public sealed class MenuScene
         EngineTest.SetField(Builder, "MorePuzzlesButtonPrefab", Engine.MakePrefab(Template("More Puzzles")));
         EngineTest.SetField(Builder, "MorePuzzleImagePrefab", Engine.MakePrefab(Template("More Puzzles Image")));
         Resources.Register("Prefabs/OtherVariantSection", SectionPrefab());
+        Resources.Register("Prefabs/InterceptContainer", InterceptorPrefab());
+        Resources.Register("Prefabs/Offer", OfferPrefab());
 
         // The showcase's buttons and sliders.
         GameButtons = Node("Game Buttons", staging.transform).AddComponent<GameButtonsBehavior>();
@@ -204,6 +206,34 @@ public sealed class MenuScene
         EngineTest.SetField(section, "sectionToggle", toggle);
         EngineTest.SetField(section, "graphicOn", Node<UI2DSprite>("On", toggle.transform));
         EngineTest.SetField(section, "graphicOff", Node<UI2DSprite>("Off", toggle.transform));
+        return Engine.MakePrefab(t);
+    }
+
+    static GameObject InterceptorPrefab()
+    {
+        GameObject t = Template("Intercept Container");
+        t.AddComponent<UIWidget>();
+        Transform banners = Node<UITable>("Banners", t.transform).transform;
+        SizeCatcher catcher = Node<SizeCatcher>("Size", t.transform);
+        catcher.Victim = banners;
+        catcher.Target = catcher.gameObject.AddComponent<UIWidget>();
+        catcher.Collider = catcher.gameObject.AddComponent<BoxCollider>();
+        InterceptorBehaviour interceptor = t.AddComponent<InterceptorBehaviour>();
+        EngineTest.SetField(interceptor, "_bannerContainer", banners);
+        EngineTest.SetField(interceptor, "_catcher", catcher);
+        EngineTest.SetField(interceptor, "_defaultLabel", Node<UILabel>("Default Label", t.transform));
+        EngineTest.SetField(interceptor, "_defaultButtonObject", Node("Default Button", t.transform));
+        return Engine.MakePrefab(t);
+    }
+
+    static GameObject OfferPrefab()
+    {
+        GameObject t = Template("Offer");
+        t.AddComponent<UIWidget>();
+        OfferBehaviour offer = t.AddComponent<OfferBehaviour>();
+        EngineTest.SetField(offer, "_text", Node<UILabel>("Text", t.transform));
+        EngineTest.SetField(offer, "_buyButton", Node("Buy", t.transform, false));
+        EngineTest.SetField(offer, "_unlockButton", Node("Unlock", t.transform, false));
         return Engine.MakePrefab(t);
     }
 
