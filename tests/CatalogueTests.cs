@@ -37,7 +37,7 @@ public class CatalogueTests : EngineTest
         Assert.Equal(PictureSetStatus.NOT_DOWNLOADED, Content.GetPictureSet("Flowers").Status);
         Assert.True(Content.GetPictureSet("Flowers").IsPaid);
         Assert.Equal(3, Content.Instance.StoreSections.Count);
-        Assert.Equal("Get the Flowers set", Content.GetOffersFor("t1").Single().Text);
+        Assert.Equal(new[] { StoreOfferType.PURCHASE, StoreOfferType.UNLOCK_ACTIVE_PICTURE_VUNGLE }, Content.GetOffersFor("t1").Select(o => o.Type).ToArray());
 
         // The saved catalogue loads back equal.
         Content saved = Content.Instance;

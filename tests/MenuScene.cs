@@ -288,6 +288,23 @@ public sealed class MenuScene
         return Engine.MakePrefab(t);
     }
 
+    /// <summary>Opens a pack not on the device, downloads it, and waits for its showcase.</summary>
+    public void OpenAndDownload(string alias)
+    {
+        UI.HidePage();
+        PageHidden();
+        UI.PackageWasClicked(alias, true);
+        Engine.Frames(5);
+        PageShown();
+        ContentLoader.RequestArchive(alias);
+        Assert.True(Engine.RunUntil(() => Content.GetPictureSet(alias).Status == PictureSetStatus.AVAILABLE, 20));
+        Engine.Frames(10);
+        PageHidden();
+        Assert.True(Engine.RunUntil(() => UI.ActivePage is ShowcasePageBehaviour && UI.ActivePage.code == alias, 20));
+        Engine.Frames(5);
+        PageShown();
+    }
+
     /// <summary>The page animations have ended.</summary>
     public void PageShown() { UI.SendMessage("OnPageShown"); }
     public void PageHidden() { UI.SendMessage("OnPageHidden"); }

@@ -142,16 +142,7 @@ public class ChoosingTests : EngineTest
         Assert.Equal("btn_rotation_active", scene.Rotation.GetComponent<UISlider>().thumb.GetComponent<UISprite>().spriteName);
 
         // A locked picture of a paid set shows the purchase button instead.
-        scene.UI.HidePage();
-        scene.PageHidden();
-        scene.UI.PackageWasClicked("Flowers", true);
-        Engine.Frames(5);
-        scene.PageShown();
-        ContentLoader.RequestArchive("Flowers");
-        Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Flowers").Status == PictureSetStatus.AVAILABLE, 20));
-        Engine.Frames(10);
-        scene.PageHidden();
-        Assert.True(Engine.RunUntil(() => scene.UI.ActivePage is ShowcasePageBehaviour, 20));
+        scene.OpenAndDownload("Flowers");
         scene.UI.OnScrollerPositionChanged(2);
         Assert.True(scene.PurchaseButton.activeSelf);
         Assert.False(scene.NewGame.gameObject.activeSelf);
