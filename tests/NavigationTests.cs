@@ -162,4 +162,36 @@ public class NavigationTests : EngineTest
         scene.UI.StartGame(true);
         Assert.True(TutorialController.TutorialCompleted);
     }
+
+    [Fact]
+    public void QuitDialogShowsThePromotionBannerFromTheAdServer()
+    {
+        FeatureManager features = Add<FeatureManager>("FeatureManager");
+        SetField(features, "showQuitDialog", true);
+        features.ShowBanner = true;
+        Engine.Frames(2);
+        ContentLoader.Init();
+        FetchCatalogue();
+
+        CustomDialogBox dialog = Add<UIPanel>("Custom Dialog").gameObject.AddComponent<CustomDialogBox>();
+        SetField(dialog, "dialoxBoxTexture", Add<UITexture>("Dialog Banner", dialog.transform));
+        GameObject bannerObject = new GameObject("Congratulations Banner");
+        bannerObject.SetActive(false);
+        bannerObject.AddComponent<UIWidget>();
+        BannerCongratulationsBehaviour banner = bannerObject.AddComponent<BannerCongratulationsBehaviour>();
+        SetField(banner, "_image", Add<UITexture>("Banner", bannerObject.transform));
+        SetField(banner, "dialogBox", dialog);
+        bannerObject.SetActive(true);
+
+        Assert.True(Engine.RunUntil(() => banner.NeedShowBanner && dialog.NeedShowBanner, 10));
+        Assert.Equal(320, dialog.GetComponentInChildren<UITexture>().width);
+        banner.OnBannerButtonClick();
+        Assert.Equal("http://puzzles.example/Puzzles", Application.OpenedURLs.Last());
+
+        HomeBehavior home = Add<HomeBehavior>("Home");
+        SetField(home, "customDialog", dialog);
+        SaveGameManager.state.completed = false;
+        home.GoHome();
+        Assert.Equal(1f, dialog.GetComponent<UIPanel>().alpha);
+    }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using DLC;
+using PuzzleGame.Game.Piece;
 using UnityEngine;
 using Xunit;
 
@@ -107,6 +108,20 @@ public class PuzzleTests : EngineTest
         }
         Assert.True(piece.pieceRotation.IsNormal);
         Assert.True(piece.locked);
+
+        // A drag that ends where it began turns a loose piece like a tap.
+        UICamera.Click(scene.Filter.gameObject);
+        PuzzlePiece other = scene.Puzzle.getPieces().First(p => !p.onField && !p.pieceRotation.IsNormal);
+        scene.DropInOwnCell(other);
+        RotationDirection before = other.pieceRotation.Direction;
+        Vector2 at = scene.ScreenOf(other.getGo().transform.position);
+        UICamera.Press(other.getGo(), at);
+        UICamera.Drag(at + new Vector2(0f, 1f));
+        UICamera.Drag(at);
+        UICamera.Release(scene.Field.gameObject);
+        Engine.Frames(15);
+        Assert.NotEqual(before, other.pieceRotation.Direction);
+
         // A locked piece no longer turns.
         UICamera.Click(piece.getGo());
         Engine.Frames(15);
@@ -135,5 +150,18 @@ public class PuzzleTests : EngineTest
         Assert.Equal(1f, scene.Hint.hintImage.GetComponent<UITexture>().color.a);
         UICamera.Click(whole.gameObject);
         Assert.True(scene.Field.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnotherPictureWithTheSameGridAndSeedIsCutAgain()
+    {
+        ChoosePicture(0);
+        PuzzleScene.Load();
+        string first = Content.GetPictureSet("BrightColors").Pictures[0].TexturePath;
+        string second = Content.GetPictureSet("BrightColors").Pictures[1].TexturePath;
+        int seed = SaveGameManager.state.seed;
+        Assert.True(TextureWizard.PreparationRequired(0.5f, seed, first));
+        TextureWizard.LoadTexture(TextureWizard.originalTexture, second);
+        Assert.False(TextureWizard.PreparationRequired(0.5f, seed, second));
     }
 }

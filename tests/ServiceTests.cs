@@ -25,6 +25,19 @@ public class ServiceTests : EngineTest
         Assert.NotNull(Object.FindObjectOfType<VideoRewardedUpdater>());
         Assert.False(SharingButtonBehavior.NeedDestroyMMSButton);
         Assert.NotNull(FlurryReporter.Instance);
+
+        // The iOS build has Chartboost and no MMS button.
+        Engine.Reset();
+        FeatureManager.UsedFeature.Clear();
+        GameObject ios = new GameObject("FeatureManager iOS");
+        ios.SetActive(false);
+        SetField(ios.AddComponent<FeatureManager>(), "CurrentVersion", FeatureManager.AVAILABLE_VERSIONS.YOUR_JIGSAW_PUZZLES_IOS);
+        ios.SetActive(true);
+        Engine.Frames(3);
+        Assert.Contains(FeatureManager.AVAILABLE_SDK.CHARBOOST, FeatureManager.UsedFeature.Keys);
+        Assert.NotNull(Object.FindObjectOfType<ChartboostSDK.Chartboost>());
+        Assert.Equal("YOUR_CHARTBOOST_APP_ID", ChartboostSDK.CBSettings.Instance.iOSAppId);
+        Assert.True(SharingButtonBehavior.NeedDestroyMMSButton);
     }
 
     [Fact]
