@@ -14,7 +14,6 @@ public class EventDelegate
     public bool oneShot;
 
     public EventDelegate(Callback call) { callback = call; }
-    public bool isValid { get { return callback != null; } }
     public void Execute() { callback?.Invoke(); }
 
     public static void Execute(List<EventDelegate> list)
@@ -207,7 +206,6 @@ public class UIWidget : UIRect
             mHeight = Math.Max(2, Mathf.RoundToInt(b.height * (topAnchor.relative - bottomAnchor.relative)) + topAnchor.absolute - bottomAnchor.absolute);
     }
 
-    public virtual void MarkAsChanged() { }
 }
 
 public class UIBasicSprite : UIWidget
@@ -264,12 +262,10 @@ public class UITexture : UIBasicSprite
 public class UILabel : UIWidget
 {
     public enum Effect { None, Shadow, Outline, Outline8 }
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
     [SerializeField] string mText = "";
     public int fontSize = 16;
     public Effect effectStyle = Effect.None;
-    public Overflow overflowMethod = Overflow.ShrinkContent;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
 }
@@ -298,17 +294,9 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-    public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
-    public Scaling scalingStyle = Scaling.Constrained;
     public int manualWidth = 1280;
     public int manualHeight = 720;
-    public int minimumHeight = 320;
-    public int maximumHeight = 1536;
-    public bool fitWidth;
-    public bool fitHeight = true;
 
-    public int activeHeight { get { return manualHeight; } }
-    public float pixelSizeAdjustment { get { return (float)manualHeight / Screen.height; } }
 
     /// <summary>Scales the root so that the screen's height spans manualHeight virtual pixels (2 world units).</summary>
     public void UpdateScale(bool updateAnchors = true)
@@ -325,11 +313,8 @@ public class UISpriteData
     public string name = "Sprite";
     public int x, y, width, height;
     public int borderLeft, borderRight, borderTop, borderBottom;
-    public int paddingLeft, paddingRight, paddingTop, paddingBottom;
 
     public void SetRect(int x, int y, int width, int height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    public void SetPadding(int left, int bottom, int right, int top) { paddingLeft = left; paddingBottom = bottom; paddingRight = right; paddingTop = top; }
-    public void SetBorder(int left, int bottom, int right, int top) { borderLeft = left; borderBottom = bottom; borderRight = right; borderTop = top; }
 }
 
 public class UIAtlas : MonoBehaviour
@@ -341,7 +326,6 @@ public class UIAtlas : MonoBehaviour
     public Texture texture { get { return material?.mainTexture; } }
     public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
     public UISpriteData GetSprite(string name) { return string.IsNullOrEmpty(name) ? null : mSprites.FirstOrDefault(s => s.name == name); }
-    public List<string> GetListOfSprites() { return mSprites.Select(s => s.name).ToList(); }
     public int changeCount { get; private set; }
     public void MarkSpriteListAsChanged() { changeCount++; }
 }
@@ -369,26 +353,13 @@ public class AnimatedAlpha : MonoBehaviour
 
 public static class NGUITools
 {
-    public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
+    public static GameObject AddChild(GameObject parent) { return Place(new GameObject(), parent); }
 
-    public static GameObject AddChild(GameObject parent, bool undo)
-    {
-        var go = new GameObject();
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.SetParent(parent.transform, false);
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
-        return go;
-    }
+    public static GameObject AddChild(GameObject parent, GameObject prefab) { return Place(UnityEngine.Object.Instantiate(prefab), parent); }
 
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    // The child sits at its parent's origin, unrotated and unscaled, on the parent's layer.
+    static GameObject Place(GameObject go, GameObject parent)
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab);
         if (go != null && parent != null)
         {
             Transform t = go.transform;

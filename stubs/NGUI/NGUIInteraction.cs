@@ -193,7 +193,6 @@ public class UIToggle : MonoBehaviour
     bool started;
 
     public bool value { get { return started ? mIsActive : startsActive; } set { Set(value); } }
-    public bool isChecked { get { return value; } set { this.value = value; } }
 
     void Awake() { all.Add(this); }
     void OnDestroy() { all.Remove(this); }
@@ -248,7 +247,6 @@ public class UIProgressBar : UIWidgetContainer
     public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 
     public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; mIsDirty = true; } }
-    public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; mIsDirty = true; } }
     public bool isHorizontal { get { return fillDirection == FillDirection.LeftToRight || fillDirection == FillDirection.RightToLeft; } }
     public bool isInverted { get { return fillDirection == FillDirection.RightToLeft || fillDirection == FillDirection.TopToBottom; } }
 
@@ -320,7 +318,6 @@ public class UIGrid : UIWidgetContainer
     public float cellHeight = 200f;
     public bool animateSmoothly;
     public bool hideInactive;
-    public bool keepWithinPanel;
     public OnReposition onReposition;
     bool mReposition;
 
@@ -407,7 +404,6 @@ public class UIScrollView : MonoBehaviour
     public delegate void OnDragNotification();
 
     public Movement movement = Movement.Horizontal;
-    public float momentumAmount = 35f;
     public OnDragNotification onDragStarted, onDragFinished, onMomentumMove, onStoppedMoving;
     Vector3 mMomentum;
     bool mPressed, mDragging;
@@ -428,7 +424,6 @@ public class UIScrollView : MonoBehaviour
     }
 
     public bool RestrictWithinBounds(bool instant) { return false; }
-    public void SetDragAmount(float x, float y, bool updateScrollbars) { }
 
     public void MoveRelative(Vector3 relative)
     {
@@ -560,7 +555,6 @@ public class UIDragDropItem : MonoBehaviour
     public enum Restriction { None, Horizontal, Vertical, PressAndHold }
 
     public Restriction restriction = Restriction.None;
-    public bool cloneOnDrag;
     public bool interactable = true;
     protected Transform mTrans;
     protected Transform mParent;
@@ -670,7 +664,6 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public float delay;
     public bool ignoreTimeScale = true;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float mFactor;
     float mAmountPerDelta = 1000f;
@@ -722,7 +715,6 @@ public abstract class UITweener : MonoBehaviour
 
     public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
     public void SetOnFinished(EventDelegate del) { onFinished.Clear(); onFinished.Add(del); }
-    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
     public void Play() { Play(true); }
     public void PlayForward() { Play(true); }
@@ -735,28 +727,7 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    public void ResetToBeginning()
-    {
-        mFactor = mAmountPerDelta < 0f ? 1f : 0f;
-        Sample(mFactor, false);
-    }
 
-    public void Toggle()
-    {
-        mAmountPerDelta = -amountPerDelta;
-        enabled = true;
-    }
-
-    public static T Begin<T>(GameObject go, float duration) where T : UITweener
-    {
-        T comp = go.GetComponent<T>() ?? go.AddComponent<T>();
-        comp.duration = duration;
-        comp.mFactor = 0f;
-        comp.mAmountPerDelta = Math.Abs(comp.amountPerDelta);
-        comp.style = Style.Once;
-        comp.enabled = true;
-        return comp;
-    }
 }
 
 public class TweenPosition : UITweener
@@ -772,15 +743,6 @@ public class TweenPosition : UITweener
     }
 
     protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.from = comp.value;
-        comp.to = pos;
-        if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-        return comp;
-    }
 }
 
 public class TweenScale : UITweener
@@ -791,15 +753,6 @@ public class TweenScale : UITweener
     public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
     protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-
-    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-    {
-        TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = comp.value;
-        comp.to = scale;
-        if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-        return comp;
-    }
 }
 
 public class TweenAlpha : UITweener
@@ -813,13 +766,4 @@ public class TweenAlpha : UITweener
     }
 
     protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
-
-    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-    {
-        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-        comp.from = comp.value;
-        comp.to = alpha;
-        if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-        return comp;
-    }
 }

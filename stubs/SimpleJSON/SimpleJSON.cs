@@ -48,7 +48,6 @@ namespace SimpleJSON
         public IEnumerator GetEnumerator() { return Children.GetEnumerator(); }
 
         public virtual JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
-        public virtual JSONClass AsObject { get { return this as JSONClass; } }
 
         public int AsInt
         {
@@ -60,7 +59,6 @@ namespace SimpleJSON
         }
 
         public float AsFloat { get { return float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0f; } }
-        public double AsDouble { get { return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0d; } }
 
         public bool AsBool
         {

@@ -47,21 +47,11 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "com.example.puzzles";
-        public static string identifier { get { return bundleIdentifier; } }
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; } = "loader";
-        public static bool isLoadingLevel { get { return false; } }
-        public static int levelCount { get { return Engine.LevelNames.Length; } }
         /// <summary>Set once Quit was called.</summary>
         public static bool isQuitting { get; internal set; }
         /// <summary>The URLs the game asked to open, last one last.</summary>
@@ -83,21 +73,17 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
 
     public static class Screen
     {
         public static int width { get; set; } = 1024;
         public static int height { get; set; } = 768;
         public static float dpi { get; set; } = 160f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, Q = 113, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
 
@@ -111,7 +97,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount { get { return 0; } }
 
         /// <summary>Host: the key goes down in the next frame (GetKeyDown is true during that frame only).</summary>
         public static void PressKey(KeyCode key) { Expire(); down.Add(key); held.Add(key); pressFrame = Time.frameCount + 1; }
@@ -128,11 +113,7 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { Expire(); return Time.frameCount == pressFrame && down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { Expire(); return Time.frameCount == pressFrame && buttonsDown.Contains(button); }
-        public static bool GetMouseButton(int button) { return buttons.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return false; }
     }
 
     public static class Time
@@ -142,10 +123,7 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return Engine.RealTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -158,7 +136,6 @@ namespace UnityEngine
         /// <summary>Whether log lines are also printed to the console.</summary>
         public static bool ToConsole = true;
 
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(LogType type, string text)
         {
@@ -173,15 +150,12 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(LogType.Log, message?.ToString() ?? "Null"); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message?.ToString() ?? "Null"); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, message?.ToString() ?? "Null"); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString()); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
     }
 
@@ -226,7 +200,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -239,10 +212,4 @@ namespace UnityEngine
 
     public static class QualitySettings { public static int vSyncCount { get; set; } }
 
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
-        public static string deviceModel { get { return "stand-in"; } }
-        public static int systemMemorySize { get { return 2048; } }
-    }
 }

@@ -29,7 +29,6 @@ namespace UnityEngine
         float endsAt;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public bool isPlaying { get { return playing != null && Time.time < endsAt; } }
         public AnimationState this[string name] { get { return State(name); } }
 
@@ -50,14 +49,11 @@ namespace UnityEngine
             return true;
         }
         public bool Play(string animation, PlayMode mode) { return Play(animation); }
-        public bool IsPlaying(string name) { return playing == name && isPlaying; }
         public void Stop() { playing = null; }
         public void Stop(string name) { if (playing == name) playing = null; }
         public void Rewind() { }
         public void Rewind(string name) { }
         public void Sample() { }
-        public AnimationState PlayQueued(string animation) { Play(animation); return State(animation); }
-        public void CrossFade(string animation) { Play(animation); }
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
 
@@ -71,15 +67,11 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool playOnAwake { get; set; }
         public float time { get { return startedAt < 0 ? 0f : Time.time - startedAt; } set { startedAt = Time.time - value; } }
         public bool isPlaying { get { return clip != null && startedAt >= 0 && (loop || Time.time - startedAt < clip.length); } }
         public void Play() { if (clip != null) startedAt = Time.time; }
         public void Play(ulong delay) { Play(); }
         public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
-        public void UnPause() { }
         public void PlayOneShot(AudioClip clip) { Debug.Log("AudioSource.PlayOneShot " + clip?.name); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
     }
@@ -95,12 +87,8 @@ namespace UnityEngine
         }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 1f;
-        public float fieldOfView { get; set; } = 60f;
-        public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public Color backgroundColor { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         // An orthographic camera: half the screen height spans orthographicSize world units.
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -116,21 +104,12 @@ namespace UnityEngine
             return new Vector3(d.x / unit + Screen.width / 2f, d.y / unit + Screen.height / 2f, d.z);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -146,13 +125,11 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public int sortingOrder { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
-    public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
     public sealed class CanvasGroup : Behaviour
     {
@@ -233,10 +210,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
         public int pixelDragThreshold { get; set; } = 5;
-        public bool IsPointerOverGameObject() { return false; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         void OnEnable() { current = this; }
     }
 }
@@ -248,7 +222,6 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
@@ -257,13 +230,11 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public virtual Texture mainTexture { get { return null; } }
-        public bool raycastTarget { get; set; } = true;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get; set; }
         public float fillAmount { get; set; } = 1f;
         public override Texture mainTexture { get { return sprite?.texture; } }
     }
@@ -274,7 +245,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public SpriteState spriteState { get; set; }
         public Graphic targetGraphic { get; set; }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
     }
@@ -310,15 +280,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-        public string name;
-    }
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene { buildIndex = Application.loadedLevel, name = Application.loadedLevelName }; }
         public static void LoadScene(int sceneBuildIndex) { Application.LoadLevel(sceneBuildIndex); }
         public static void LoadScene(string sceneName) { Application.LoadLevel(sceneName); }
     }

@@ -15,7 +15,6 @@ namespace UnityEngine
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Timer> timers = new List<Timer>();
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-        static readonly Stopwatch clock = Stopwatch.StartNew();
         static int pendingLevel = -1;
 
         /// <summary>Game seconds one frame lasts.</summary>
@@ -26,8 +25,6 @@ namespace UnityEngine
         public static Action<int, string> LevelLoader;
         /// <summary>The engine's main thread: the one that runs frames.</summary>
         public static Thread MainThread = Thread.CurrentThread;
-
-        internal static float RealTime { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Register(Behaviour b) { lock (behaviours) behaviours.Add(b); }
 

@@ -53,7 +53,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
 
         public static void print(object message) { Debug.Log(message); }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddTimer(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.RemoveTimers(this, null); }
         public void CancelInvoke(string methodName) { Engine.RemoveTimers(this, methodName); }
         public bool IsInvoking() { return Engine.HasTimer(this, null); }
@@ -129,7 +127,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; }
     }
 
     // A running coroutine: a stack of enumerators and what the top one waits for.

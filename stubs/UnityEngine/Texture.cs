@@ -7,16 +7,11 @@ using StbImageSharp;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -35,7 +30,6 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
         public override int width { get { return w; } set { } }
         public override int height { get { return h; } set { } }
-        public int mipmapCount { get { return 1; } }
         /// <summary>False for a texture read through WWW.textureNonReadable: its pixels cannot be read.</summary>
         public bool isReadable { get; internal set; } = true;
 
@@ -58,13 +52,7 @@ namespace UnityEngine
             return pixels[y * w + x];
         }
 
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * w), (int)(v * h)); }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= w || y >= h) return;
-            pixels[y * w + x] = color;
-        }
 
         public Color[] GetPixels() { return GetPixels(0, 0, w, h); }
 
@@ -104,7 +92,6 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { if (makeNoLongerReadable) isReadable = false; }
-        public void Compress(bool highQuality) { }
 
         /// <summary>Decodes a JPG or PNG into this texture; rows go bottom-up, as in Unity.</summary>
         public bool LoadImage(byte[] data)
@@ -165,7 +152,6 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
         public Color color { get; set; } = Color.white;
         public void SetFloat(string property, float value) { }
-        public void SetColor(string property, Color value) { color = value; }
         public void SetTexture(string property, Texture value) { mainTexture = value; }
     }
 
@@ -175,17 +161,9 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int[] triangles { get; set; } = new int[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; }
-        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
         public void RecalculateNormals() { }
+        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
     }
 
     public sealed class TextAsset : Object
@@ -201,7 +179,6 @@ namespace UnityEngine
     {
         public float length { get; internal set; }
         public int samples { get; internal set; }
-        public bool isReadyToPlay { get { return true; } }
         internal byte[] data;
     }
 
@@ -279,6 +256,5 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
     }
 }

@@ -55,7 +55,6 @@ namespace UnityEngine
             return new AudioClip { name = Path.GetFileName(url), data = b, length = b.Length / 16000f, samples = b.Length / 4 };
         }
 
-        public void LoadImageIntoTexture(Texture2D tex) { if (done && data != null) tex.LoadImage(data); }
 
         public void Dispose() { cancel.Cancel(); }
 

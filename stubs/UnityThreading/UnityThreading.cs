@@ -20,7 +20,6 @@ namespace UnityThreading
         }
         public bool IsAlive { get { return thread.IsAlive; } }
         public void Start() { thread.Start(); }
-        public void Abort() { }
         public bool Join(int milliseconds) { return thread.Join(milliseconds); }
     }
 
@@ -28,7 +27,6 @@ namespace UnityThreading
     {
         internal readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         public void Dispatch(Action action) { queue.Enqueue(action); }
-        public int TaskCount { get { return queue.Count; } }
     }
 }
 

@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class AdFinishedEventArgs : EventArgs
 {
-    public bool WasCallToActionClicked { get; set; }
     public bool IsCompletedView { get; set; }
     public double TimeWatched { get; set; }
 }
