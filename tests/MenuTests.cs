@@ -123,6 +123,9 @@ public class ChoosingTests : EngineTest
         SaveStartedGame();
         scene.Builder.CreateSpecialPackages();
         Engine.Frames(5);
+        // The menu's Started package lists the saved game.
+        Assert.Same(Content.GetPictureSet("BrightColors").Pictures[1], Content.Started.Pictures.Single());
+        Assert.Equal(PictureStatusState.STARTED, Content.Started.Pictures[0].GetStatus(2));
 
         scene.UI.OnScrollerPositionChanged(2);
         Assert.Equal(1, GameState.GetIndex());

@@ -87,6 +87,7 @@ public class NavigationTests : EngineTest
         foreach (PuzzlePiece piece in scene.Puzzle.getPieces()) scene.DropInOwnCell(piece);
         Assert.True(scene.Congratulations.gameObject.activeSelf);
 
+        Assert.True(SaveGameManager.LoadSavedGamesList().Single().completed);
         scene.Congratulations.Clicked();
         Assert.False(scene.Congratulations.gameObject.activeSelf);
         Assert.True((bool)GetField(scene.Root.GetComponent<AssemblePageUIManager>(), "toolbarLocked"));
