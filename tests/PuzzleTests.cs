@@ -164,4 +164,28 @@ public class PuzzleTests : EngineTest
         TextureWizard.LoadTexture(TextureWizard.originalTexture, second);
         Assert.False(TextureWizard.PreparationRequired(0.5f, seed, second));
     }
+
+    [Fact]
+    public void RestoredTurnedPieceKeepsItsCellWhenTurnedAgain()
+    {
+        ChoosePicture(0);
+        PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled = true;
+        PuzzleScene scene = PuzzleScene.Load();
+        UICamera.Click(scene.Filter.gameObject);
+        PuzzlePiece piece = scene.Puzzle.getPieces().First(p => !p.pieceRotation.IsNormal);
+        Vector2 cell = PuzzleGrid.indexToCoordinates((piece.getID() + 5) % scene.Puzzle.getSize());
+        scene.Drop(piece, cell);
+        RotationDirection turned = piece.pieceRotation.Direction;
+
+        Engine.Reset();
+        GameState.isStartedNewGame = false;
+        scene = PuzzleScene.Load();
+        piece = scene.Piece(piece.getID());
+        Assert.Equal(cell, piece.getCoordinates());
+        Assert.Equal(turned, piece.pieceRotation.Direction);
+        UICamera.Click(piece.getGo());
+        Engine.Frames(15);
+        Assert.NotEqual(turned, piece.pieceRotation.Direction);
+        Assert.Equal(cell, piece.getCoordinates());
+    }
 }
