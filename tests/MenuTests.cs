@@ -173,4 +173,31 @@ public class ChoosingTests : EngineTest
         Engine.Frames(2);
         Assert.Equal(2, Application.loadedLevel);
     }
+
+    [Fact]
+    public void PlayContinuesTheStartedGameOfTheAvailablePictureShown()
+    {
+        MenuScene scene = MenuTests.StartMenu();
+        // Animals' first picture is not shown yet, so the first picture shown is its second.
+        GameState.PictureSetAlias = "Animals";
+        GameState.SetIndex(0);
+        GameState.Mode = 1;
+        SaveGameManager.Reset();
+        SaveGameManager.Save();
+        Assert.Equal(1, SaveGameManager.LoadSavedGamesList().Single().image);
+        scene.Builder.CreateSpecialPackages();
+        scene.UI.HidePage();
+        scene.PageHidden();
+        scene.UI.PackageWasClicked("Animals", true);
+        Engine.Frames(5);
+        scene.PageShown();
+        scene.UI.OnScrollerPositionChanged(1);
+        Assert.Equal(1, GameState.Mode);
+
+        PlayButtonBehavior play = Add<PlayButtonBehavior>("Play", scene.UI.transform);
+        Engine.Frames(1);
+        play.OmPlayButtonClick();
+        Assert.False(GameState.isStartedNewGame);
+        Assert.Single(SaveGameManager.LoadSavedGamesList());
+    }
 }
