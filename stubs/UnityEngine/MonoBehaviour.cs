@@ -27,7 +27,13 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled { get { return enabledValue && !destroyed && owner.activeInHierarchy; } }
 
-        internal void ResetLifecycle() { awoken = false; started = false; }
+        // A copy made by Instantiate starts its own life, without the original's coroutines.
+        internal void ResetLifecycle()
+        {
+            awoken = false;
+            started = false;
+            if (this is MonoBehaviour mb) mb.coroutines = new List<Coroutine>();
+        }
 
         // The object became active: Awake once, then OnEnable when enabled.
         internal void Activate()
@@ -51,7 +57,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
 
 
         public static void print(object message) { Debug.Log(message); }

@@ -315,7 +315,11 @@ namespace UnityEngine
             finally { cloning = false; }
             if (original.prefabActive) copy.activeSelfValue = true;
             foreach (KeyValuePair<Object, Object> pair in map)
-                if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
+                if (pair.Value is Component c && !(c is Transform))
+                {
+                    Remap(c, map);
+                    if (c is Behaviour b) b.ResetLifecycle();
+                }
             if (original.transform.parent != null) copy.transform.SetParent(original.transform.parent, false);
             copy.name = original.name + "(Clone)";
             copy.UpdateActivationAfterClone();
@@ -335,7 +339,6 @@ namespace UnityEngine
                 var clone = (Component)c.CloneMembers();
                 clone.gameObject = copy;
                 clone.destroyed = false;
-                if (clone is Behaviour b) b.ResetLifecycle();
                 copy.components.Add(clone);
                 map[c] = clone;
             }
