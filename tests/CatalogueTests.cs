@@ -39,7 +39,10 @@ public class CatalogueTests : EngineTest
         Assert.Equal(3, Content.Instance.StoreSections.Count);
         Assert.Equal(new[] { StoreOfferType.PURCHASE, StoreOfferType.UNLOCK_ACTIVE_PICTURE_VUNGLE }, Content.GetOffersFor("t1").Select(o => o.Type).ToArray());
 
-        // The saved catalogue loads back equal.
+        // The saved catalogue loads back equal, with the pictures' progress.
+        Content.GetPictureSet("Animals").Pictures[1].SetStatus(3, PictureStatusState.COMPLETED);
+        Content.GetPictureSet("Animals").Pictures[1].SetRotationState(3, true);
+        ContentLoader.Save();
         Content saved = Content.Instance;
         Content.Instance = null;
         ContentLoader.Load();
@@ -52,6 +55,8 @@ public class CatalogueTests : EngineTest
         Assert.Equal(2.99f, Content.Instance.subscriptionItems["sub1"].Cost);
         Assert.Equal(0.99f, Content.Instance.TradingItems["t1"].Cost);
         Assert.True(Content.GetPictureSet("Flowers").Pictures[0].IsStrictlyFree);
+        Assert.Equal(PictureStatusState.COMPLETED, Content.GetPictureSet("Animals").Pictures[1].GetStatus(3));
+        Assert.True(Content.GetPictureSet("Animals").Pictures[1].GetRotationState(3));
     }
 
     [Fact]
@@ -72,5 +77,23 @@ public class CatalogueTests : EngineTest
     internal static string ServerFile(string name)
     {
         return Path.Combine(ContentServer.StaticFileServer.SampleRoot(), "Puzzles", name);
+    }
+
+    [Fact]
+    public void BadEntriesAreDroppedAndADuplicateIdStopsTheRest()
+    {
+        string json = "{\"trading_items\":[{\"item_id\":\"free\",\"product_id\":\"p0\",\"purchase_cost\":0},{\"item_id\":\"t1\",\"product_id\":\"p1\",\"purchase_cost\":1}],"
+            + "\"picture_sets\":[{\"package_id\":\"A\",\"size\":1,\"availability\":true},{\"package_id\":\"A\",\"size\":2,\"availability\":true}],"
+            + "\"sections\":[{\"section_id\":\"s\",\"content_type\":\"SET\",\"items\":[]},{\"section_id\":\"s\",\"content_type\":\"SET\",\"items\":[]}]}";
+        Content content = ContentStoreParser.Parse(json, new Content());
+        // Sections come first: the duplicate throws, and nothing after it is read.
+        Assert.Single(content.StoreSections);
+        Assert.Empty(content.TradingItems);
+        Assert.Empty(content.PictureSets);
+        Assert.Contains(Debug.Lines, l => l.Key == LogType.Exception);
+
+        content = ContentStoreParser.Parse(json.Replace(",{\"section_id\":\"s\",\"content_type\":\"SET\",\"items\":[]}]", "]"), new Content());
+        Assert.Equal(new[] { "t1" }, content.TradingItems.Keys.ToArray());
+        Assert.Equal(1, content.PictureSets["A"].Size);
     }
 }
