@@ -302,7 +302,20 @@ public class UISlider : UIProgressBar
     }
 }
 
-public class UIWidgetContainer : MonoBehaviour { }
+public class UIWidgetContainer : MonoBehaviour
+{
+    /// <summary>The children in sibling order, without the inactive ones when asked.</summary>
+    protected List<Transform> Children(bool hideInactive)
+    {
+        var list = new List<Transform>();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform t = transform.GetChild(i);
+            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+        }
+        return list;
+    }
+}
 
 public class UIGrid : UIWidgetContainer
 {
@@ -326,12 +339,7 @@ public class UIGrid : UIWidgetContainer
     /// <summary>The children that the grid lays out, in order.</summary>
     public List<Transform> GetChildList()
     {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        }
+        List<Transform> list = Children(hideInactive);
         if (sorting == Sorting.Alphabetic) list = list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
         return list;
     }
@@ -365,22 +373,11 @@ public class UITable : UIWidgetContainer
 
     public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
 
-    public List<Transform> GetChildList()
-    {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        }
-        return list;
-    }
-
     /// <summary>Places the children in rows of `columns`, each cell as large as the largest child's widgets plus padding.</summary>
     public void Reposition()
     {
         mReposition = false;
-        List<Transform> list = GetChildList();
+        List<Transform> list = Children(hideInactive);
         float w = 0f, h = 0f;
         foreach (Transform t in list)
         {
