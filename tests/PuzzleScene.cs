@@ -104,7 +104,8 @@ public sealed class PuzzleScene
         UICamera.Press(go, start);
         UICamera.Drag(start + new Vector2(0f, 20f));
         Vector3 target = onScroller ? Grid.transform.position : (Vector3)PuzzleGrid.coordinatesToPosition(cell);
-        UICamera.Drag(ScreenOf(target));
+        // The piece keeps its distance from the finger where the drag began, 20 px below it.
+        UICamera.Drag(ScreenOf(target) + new Vector2(0f, 20f));
         UICamera.Release(onScroller ? Grid.transform.parent.gameObject : Field.gameObject);
         Engine.Frames(10);
     }
@@ -112,6 +113,17 @@ public sealed class PuzzleScene
     public void DropInOwnCell(PuzzlePiece piece)
     {
         Drop(piece, PuzzleGrid.indexToCoordinates(piece.getID()));
+    }
+
+    /// <summary>Drops the piece in its own cell, then taps it until it turns upright and locks.</summary>
+    public void PlaceUpright(PuzzlePiece piece)
+    {
+        DropInOwnCell(piece);
+        for (int turns = 0; turns < 4 && !piece.locked; turns++)
+        {
+            UICamera.Click(piece.getGo());
+            Engine.Frames(15);
+        }
     }
 
     public int LockedCount

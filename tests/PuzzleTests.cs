@@ -66,34 +66,56 @@ public class PuzzleTests : EngineTest
     public void HalfDoneGameComesBackTheSameAfterANewStart()
     {
         ChoosePicture(1);
+        GameState.SetRotation(true);
         PuzzleScene scene = PuzzleScene.Load();
         int size = scene.Puzzle.getSize();
-        scene.DropInOwnCell(scene.Piece(0));
+        Color32[] cut = TextureWizard.mappedTexture.GetPixels32();
+        UICamera.Click(scene.Filter.gameObject);
+        scene.PlaceUpright(scene.Piece(0));
         scene.Drop(scene.Piece(1), PuzzleGrid.indexToCoordinates(2));
         Vector2 placed = scene.Piece(1).getCoordinates();
+        // A tap turns a piece that lies in the scroller.
+        PuzzlePiece loose = scene.Puzzle.getPieces().Last(p => !p.onField);
+        RotationDirection before = loose.pieceRotation.Direction;
+        UICamera.Click(loose.getGo());
+        Engine.Frames(15);
+        RotationDirection turned = loose.pieceRotation.Direction;
+        Assert.NotEqual(before, turned);
 
-        // A new start: the level's objects are gone and the game is continued.
+        // A new start: the level's objects are gone, the statics are new and the picture is cut
+        // again; the game is continued.
         Engine.Reset();
+        PieceRotation.IsRotationEnabled = false;
+        SetStatic(typeof(TextureWizard), "_path", null);
         GameState.isStartedNewGame = false;
         scene = PuzzleScene.Load();
         Assert.Equal(size, scene.Puzzle.getSize());
+        Assert.Equal(cut, TextureWizard.mappedTexture.GetPixels32());
         Assert.True(scene.Piece(0).locked);
         Assert.True(scene.Piece(1).onField);
         Assert.False(scene.Piece(1).locked);
         Assert.Equal(placed, scene.Piece(1).getCoordinates());
         Assert.Equal(size - 2, scene.Puzzle.getPieces().Count(p => !p.onField));
+        Assert.Equal(turned, scene.Piece(loose.getID()).pieceRotation.Direction);
 
         SavedGameFile started = SaveGameManager.LoadSavedGamesList().Single();
         Assert.Equal("BrightColors", started.packageCode);
         Assert.Equal(1, started.difficulty);
+        Assert.True(started.rotation);
         Assert.False(started.completed);
+
+        // The continued game turns and can be finished.
+        foreach (PuzzlePiece piece in scene.Puzzle.getPieces().Where(p => !p.locked).ToArray())
+        {
+            scene.PlaceUpright(piece);
+        }
+        Assert.True(scene.Puzzle.IsGameFinished);
     }
 
     [Fact]
     public void RotatedPieceLocksOnlyOnceTurnedUpright()
     {
         ChoosePicture(0);
-        PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled = true;
         GameState.SetRotation(true);
         PuzzleScene scene = PuzzleScene.Load();
         PuzzlePiece piece = scene.Puzzle.getPieces().First(p => !p.pieceRotation.IsNormal && p.isBorderPiece());
@@ -169,7 +191,7 @@ public class PuzzleTests : EngineTest
     public void RestoredTurnedPieceKeepsItsCellWhenTurnedAgain()
     {
         ChoosePicture(0);
-        PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled = true;
+        GameState.SetRotation(true);
         PuzzleScene scene = PuzzleScene.Load();
         UICamera.Click(scene.Filter.gameObject);
         PuzzlePiece piece = scene.Puzzle.getPieces().First(p => !p.pieceRotation.IsNormal);

@@ -103,13 +103,14 @@ public class Puzzle : MonoBehaviour
 
         SaveGameManager.GetState();
 
-        // A completed save is reset so the picture starts fresh rather than reopening finished.
-        if (SaveGameManager.state.completed)
+        // A completed save or a new game is reset so the picture starts fresh rather than reopening finished.
+        if (SaveGameManager.state.completed || GameState.isStartedNewGame)
         {
             SaveGameManager.Reset();
         }
+        PuzzleGame.Game.Piece.PieceRotation.IsRotationEnabled = SaveGameManager.state.rotation;
 
-        // The seed is reset and saved before preparation because the cut depends on it.
+        // A new game's seed is drawn and saved before preparation because the cut depends on it.
         SaveGameManager.state.ResetSeed();
         SaveGameManager.Save();
         

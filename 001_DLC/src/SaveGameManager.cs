@@ -34,9 +34,15 @@ public class SavedGameFile
 
     private readonly Dictionary<int, PuzzlePiece> livePieces = new Dictionary<int, PuzzlePiece>();
 
+    /// <summary>
+    /// Draws the seed of a new game's cut; a continued game keeps the seed it was cut with.
+    /// </summary>
     public void ResetSeed()
     {
-        seed = Random.Range(1, int.MaxValue);
+        if (seed == 0)
+        {
+            seed = Random.Range(1, int.MaxValue);
+        }
     }
 
     public void AddPiece(int id, PuzzlePiece piece)

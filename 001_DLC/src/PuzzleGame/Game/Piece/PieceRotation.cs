@@ -80,6 +80,10 @@ namespace PuzzleGame.Game.Piece
             {
                 piece.getGo().GetComponent<EasedSnap>().snapAfterRotate(piece.getCoordinates());
             }
+            else
+            {
+                SaveGameManager.UpdateAndSave();
+            }
         }
 
         /// <summary>
