@@ -17,6 +17,8 @@ public sealed class MenuScene
     public NewGameButtonBehavior NewGame, Continue;
     public GameObject PurchaseButton;
     public RotationSlider Rotation;
+    public UIToggle Favorite;
+    public FilterButtonBehavior FavoriteFilter, DownloadedFilter;
     public PuzzleDifficultySlider Difficulty;
     public SettingsHolderBehaviour Settings;
     public GameObject InterceptorContainer;
@@ -117,6 +119,15 @@ public sealed class MenuScene
         Resources.Register("Prefabs/InterceptContainer", InterceptorPrefab());
         Resources.Register("Prefabs/Offer", OfferPrefab());
 
+        // The open pack's favourite toggle and the two filter buttons.
+        Favorite = Node<UIToggle>("Favorite", staging.transform);
+        Favorite.gameObject.AddComponent<AnimatedAlpha>();
+        AddFavoriteButtonBehavior favoriteButton = Favorite.gameObject.AddComponent<AddFavoriteButtonBehavior>();
+        EventDelegate.Add(Favorite.onChange, favoriteButton.onToggleValueChange);
+        FavoriteFilter = FilterButton("Favorite Filter", staging.transform, PackageStateChanger.FILTERS_STATE.FAVORITE);
+        DownloadedFilter = FilterButton("Downloaded Filter", staging.transform, PackageStateChanger.FILTERS_STATE.DOWNLODABLE);
+        EngineTest.SetField(favoriteButton, "FavoriteButton", FavoriteFilter);
+
         // The showcase's buttons and sliders.
         GameButtons = Node("Game Buttons", staging.transform).AddComponent<GameButtonsBehavior>();
         NewGame = Node<RectTransform>("New Game", GameButtons.transform).gameObject.AddComponent<NewGameButtonBehavior>();
@@ -173,6 +184,14 @@ public sealed class MenuScene
         Object.DestroyImmediate(staging);
         ui.SetActive(true);
         difficulty.SetActive(true);
+    }
+
+    static FilterButtonBehavior FilterButton(string name, Transform parent, PackageStateChanger.FILTERS_STATE mode)
+    {
+        FilterButtonBehavior filter = Node<FilterButtonBehavior>(name, parent);
+        EngineTest.SetField(filter, "ButtonPressed", Node(name + " Pressed", filter.transform));
+        EngineTest.SetField(filter, "FilterMode", mode);
+        return filter;
     }
 
     static GameObject PackagePrefab()
@@ -261,6 +280,8 @@ public sealed class MenuScene
         ImageBehavior image = t.AddComponent<ImageBehavior>();
         EngineTest.SetField(image, "_image", Node<UITexture>("Image", t.transform));
         EngineTest.SetField(image, "LoadingText", Node<UILabel>("Loading", t.transform));
+        t.AddComponent<UIDragScrollView>();
+        EngineTest.SetField(t.AddComponent<ScrollHorizontalMovement>(), "imageBehavior", image);
         return Engine.MakePrefab(t);
     }
 
@@ -288,14 +309,20 @@ public sealed class MenuScene
         return Engine.MakePrefab(t);
     }
 
-    /// <summary>Opens a pack not on the device, downloads it, and waits for its showcase.</summary>
-    public void OpenAndDownload(string alias)
+    /// <summary>A tap on the pack's tile: the open page hides, the pack's page is built and shown.</summary>
+    public void OpenPack(string alias)
     {
         UI.HidePage();
         PageHidden();
         UI.PackageWasClicked(alias, true);
         Engine.Frames(5);
         PageShown();
+    }
+
+    /// <summary>Opens a pack not on the device, downloads it, and waits for its showcase.</summary>
+    public void OpenAndDownload(string alias)
+    {
+        OpenPack(alias);
         ContentLoader.RequestArchive(alias);
         Assert.True(Engine.RunUntil(() => Content.GetPictureSet(alias).Status == PictureSetStatus.AVAILABLE, 20));
         Engine.Frames(10);

@@ -47,6 +47,23 @@ public class MenuTests : EngineTest
         PackageBehavior flowers = scene.Tile("Flowers");
         Assert.False(flowers.isPackageAvailable);
         Assert.Equal(1f, ((UIWidget)GetField(flowers.GetComponentInChildren<PackageStatusBehaviour>(), "downloadableIcon")).alpha);
+
+        // Back takes the open section's packages away.
+        scene.UI.GetComponentInChildren<BackButtonBehavior>().ClickNameMenu();
+        Engine.Frames(2);
+        Assert.Null(scene.Tile("Flowers"));
+        sections[0].OpenSection();
+        Engine.Frames(2);
+        Assert.Equal(new[] { "BrightColors", "Animals" }, scene.TileAliases);
+        scene.UI.GetComponentInChildren<BackButtonBehavior>().ClickNameMenu();
+        Engine.Frames(2);
+
+        // The downloaded filter hides the section with nothing on the device; turned off, every section shows.
+        scene.DownloadedFilter.OnFilterButtonPressed();
+        Assert.True(sections[0].gameObject.activeSelf);
+        Assert.False(sections[1].gameObject.activeSelf);
+        scene.DownloadedFilter.OnFilterButtonPressed();
+        Assert.All(sections, section => Assert.True(section.gameObject.activeSelf));
         AssertNoErrors();
     }
 
@@ -54,21 +71,16 @@ public class MenuTests : EngineTest
     public void FavouriteToggleMarksThePackageAndTheFavouriteFilterNeedsOne()
     {
         MenuScene scene = StartMenu();
-        UIToggle favorite = Add<UIToggle>("Favorite", scene.UI.transform);
-        favorite.gameObject.AddComponent<AnimatedAlpha>();
-        AddFavoriteButtonBehavior favoriteButton = favorite.gameObject.AddComponent<AddFavoriteButtonBehavior>();
-        EventDelegate.Add(favorite.onChange, favoriteButton.onToggleValueChange);
-        FilterButtonBehavior filter = Add<FilterButtonBehavior>("Favorite Filter", scene.UI.transform);
-        SetField(filter, "ButtonPressed", new GameObject("Pressed"));
-        SetField(favoriteButton, "FavoriteButton", filter);
+        FilterButtonBehavior filter = scene.FavoriteFilter;
 
         // No favourite yet: the filter explains and stays off.
         filter.OnFilterButtonPressed();
         Assert.Equal("Sorry, you have not added any package to your favorite ones", scene.UI.GetComponentInChildren<DialogBoxBehaviour>().Message.text);
         Assert.False(filter.NeedShowPackage);
 
-        favoriteButton.PackageClicked("Animals");
-        favorite.value = true;
+        // The toggle acts on the pack that is open.
+        scene.OpenPack("Animals");
+        scene.Favorite.value = true;
         Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Animals").PackageFavorite, 10));
         Engine.Frames(2);
         Assert.True(scene.Tile("Animals").PackageFavorite);
@@ -109,11 +121,15 @@ public class ChoosingTests : EngineTest
     // A game of BrightColors' second picture in mode 2, left half done.
     static void SaveStartedGame()
     {
+        int index = GameState.GetIndex(), mode = GameState.Mode;
         GameState.PictureSetAlias = "BrightColors";
         GameState.SetIndex(1);
         GameState.Mode = 2;
         SaveGameManager.Reset();
         SaveGameManager.Save();
+        // The menu still shows the picture it showed.
+        GameState.SetIndex(index);
+        GameState.Mode = mode;
     }
 
     [Fact]
@@ -127,12 +143,22 @@ public class ChoosingTests : EngineTest
         Assert.Same(Content.GetPictureSet("BrightColors").Pictures[1], Content.Started.Pictures.Single());
         Assert.Equal(PictureStatusState.STARTED, Content.Started.Pictures[0].GetStatus(2));
 
-        scene.UI.OnScrollerPositionChanged(2);
+        // A swipe to the left centres the second picture.
+        GameObject picture = scene.UI.ActivePage.GetComponentInChildren<ImageBehavior>().gameObject;
+        float cell = ((ShowcasePageBehaviour)scene.UI.ActivePage).grid.cellWidth;
+        UICamera.Press(picture, new Vector2(500, 400));
+        UICamera.Drag(new Vector2(500 - cell * 0.4f, 400));
+        UICamera.Drag(new Vector2(500 - cell * 0.8f, 400));
+        UICamera.Release(picture);
+        Engine.Frames(2);
         Assert.Equal(1, GameState.GetIndex());
         Assert.Equal(2, GameState.Mode);
         Assert.Equal(2f / (GameState.TotalModes - 1), scene.Difficulty.slider.value, 3);
         Assert.True(scene.Continue.gameObject.activeSelf && scene.NewGame.gameObject.activeSelf);
 
+        scene.Difficulty.slider.value = 5f / (GameState.TotalModes - 1);
+        Engine.Frames(2);
+        Assert.Equal(5, GameState.Mode);
         scene.Difficulty.slider.value = 0f;
         Engine.Frames(2);
         Assert.Equal(0, GameState.Mode);
@@ -186,11 +212,10 @@ public class ChoosingTests : EngineTest
         SaveGameManager.Save();
         Assert.Equal(1, SaveGameManager.LoadSavedGamesList().Single().image);
         scene.Builder.CreateSpecialPackages();
-        scene.UI.HidePage();
-        scene.PageHidden();
-        scene.UI.PackageWasClicked("Animals", true);
-        Engine.Frames(5);
-        scene.PageShown();
+        // The pack is opened in the Free Puzzles section.
+        scene.UI.GetComponentInChildren<BackButtonBehavior>().ClickNameMenu();
+        scene.UI.GetComponentsInChildren<SectionBehaviour>().First(s => s.sectionName.text == "[b]FREE PUZZLES").OpenSection();
+        scene.OpenPack("Animals");
         scene.UI.OnScrollerPositionChanged(1);
         Assert.Equal(1, GameState.Mode);
 
@@ -199,5 +224,16 @@ public class ChoosingTests : EngineTest
         play.OmPlayButtonClick();
         Assert.False(GameState.isStartedNewGame);
         Assert.Single(SaveGameManager.LoadSavedGamesList());
+
+        // Back from the puzzle level, the menu reopens the section and the pack.
+        Object.FindObjectOfType<PreloaderBehavior>().SendMessage("OnPreloaderFullyAnimated");
+        Engine.Frames(2);
+        Assert.Equal(2, Application.loadedLevel);
+        Application.LoadLevel(1);
+        Assert.True(Engine.RunUntil(() => Application.loadedLevel == 1 && !LoadingScreen.isVisible, 30));
+        Engine.Frames(30);
+        Assert.True(BackButtonBehavior.isSectionOpened);
+        Assert.Equal(new[] { "BrightColors", "Animals" }, scene.TileAliases);
+        Assert.Equal("Animals", scene.UI.ActivePage.code);
     }
 }

@@ -1,4 +1,3 @@
-using DLC;
 using UnityEngine;
 
 /// <summary>
@@ -33,10 +32,13 @@ public class BackButtonBehavior : MonoBehaviour
         PackageSelectorBuilder builder = PackageSelectorBuilder.instance;
         if (builder != null && (isSectionOpened || builder.isMyCollectionActive))
         {
+            foreach (Transform child in builder.openSectionTable.transform)
+            {
+                Destroy(child.gameObject);
+            }
             builder.UpdateSpecialPackagesPosition();
             builder.BackInSection();
         }
-        Content.LastOpenSection = null;
         isSectionOpened = false;
         isBackMenu = false;
         alphaChange(0);

@@ -207,6 +207,24 @@ public static class PackageStateChanger
         return true;
     }
 
+    private static bool PassesFilter(bool isFavorite, bool isAvailable)
+    {
+        switch (CurrentFilterState)
+        {
+            case FILTERS_STATE.BOTH_MODES:
+                return isFavorite && isAvailable;
+
+            case FILTERS_STATE.DOWNLODABLE:
+                return isAvailable;
+
+            case FILTERS_STATE.FAVORITE:
+                return isFavorite;
+
+            default:
+                return true;
+        }
+    }
+
     private static void ChangePackagesActiveState(SectionBehaviour section)
     {
         if (section.ContentType == DLC.StoreSectionContentType.PACK_OF_PICTURES)
@@ -223,35 +241,25 @@ public static class PackageStateChanger
 
                 foreach (var package in packages)
                 {
-                    bool needSetActive = true;
-
-                    switch (CurrentFilterState)
-                    {
-                        case FILTERS_STATE.BOTH_MODES:
-                            needSetActive = package.PackageFavorite == true && package.isPackageAvailable == true;
-                            break;
-
-                        case FILTERS_STATE.DOWNLODABLE:
-                            needSetActive = package.isPackageAvailable;
-                            break;
-
-                        case FILTERS_STATE.FAVORITE:
-                            needSetActive = package.PackageFavorite == true;
-                            break;
-
-                        default:
-                            needSetActive = true;
-                            break;
-                    }
+                    bool needSetActive = PassesFilter(package.PackageFavorite, package.isPackageAvailable);
                     if (needSetActive == false)
                         disabledPackagesCount++;
 
                     package.gameObject.SetActive(needSetActive);
                 }
 
-                // A section with zero packages gives 0 >= 0 and is hidden. So is one with 3
-                // packages and all 3 filtered out.
-                bool needDisableSection = disabledPackagesCount >= maxSectionPackages;
+                // Only the daily bonus row holds tiles; any other section is judged from its
+                // displayed sets.
+                if (maxSectionPackages == 0 && section.StoreSection != null)
+                {
+                    List<DLC.PictureSet> sets = section.StoreSection.PictureSets.FindAll(set => set != null && set.ShouldBeDisplayed);
+                    maxSectionPackages = sets.Count;
+                    disabledPackagesCount = sets.Count(set => !PassesFilter(set.PackageFavorite, set.Status == DLC.PictureSetStatus.AVAILABLE));
+                }
+
+                // With no filter on every section shows; with one on, a section shows while one of
+                // its packages passes it.
+                bool needDisableSection = CurrentFilterState != FILTERS_STATE.UNKNOWN && disabledPackagesCount >= maxSectionPackages;
                 section.gameObject.SetActive(!needDisableSection);
             }
         }

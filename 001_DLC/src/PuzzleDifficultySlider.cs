@@ -140,9 +140,7 @@ public class PuzzleDifficultySlider : MonoBehaviour
 	{
 		if (sliderValue > 0)
 		{
-			// Truncates, so float error can drop one stop. For example, 0.7499 divided by 0.25
-			// gives 2, not 3.
-			return (int)(sliderValue / sliderStep);
+			return Mathf.RoundToInt(sliderValue / sliderStep);
 		}
 		else
 		{

@@ -58,6 +58,11 @@ public class SectionBehaviour : MonoBehaviour, IHaveTexture
         }
     }
 
+	public StoreSection StoreSection
+	{
+		get { return storeSection; }
+	}
+
 	public UIToggle SectionToggle
 	{
 		get { return sectionToggle; }

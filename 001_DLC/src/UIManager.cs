@@ -1012,7 +1012,7 @@ public class UIManager : MonoBehaviour {
 	#region favorite button
 
 	private void _setActiveAddFavoriteButton(PageBehaviour page, bool stateButtonAddFavorite) {
-	
+		GetComponentInChildren<AddFavoriteButtonBehavior>().PackageClicked(page.code);
 	}
 	#endregion
 

@@ -498,7 +498,12 @@ public class UICenterOnChild : MonoBehaviour
         return mCenterWorld;
     }
 
-    void Start() { Center(); }
+    // A drag of the scroll view that ends leaves it centred on the nearest child.
+    void Start()
+    {
+        Center();
+        if (ScrollView() != null) ScrollView().onDragFinished += Recenter;
+    }
 
     public void Recenter()
     {
