@@ -23,6 +23,7 @@ public class CatalogueTests : EngineTest
         SetStatic(typeof(ContentLoader), "_initialized", false);
         RunLoader();
         Assert.True(Content.GetPictureSet("BrightColors").FilesFound, "a set with a missing file is copied again");
+        Assert.Equal(PictureSetStatus.AVAILABLE, Content.GetPictureSet("BrightColors").Status);
         Assert.Equal(new[] { "BrightColors" }, Content.Regular.Keys.ToArray());
     }
 

@@ -47,6 +47,15 @@ public class DownloadTests : EngineTest
         // The server's covers and banner were fetched with the catalogue.
         Assert.True(File.Exists(Content.GetPictureSet("Flowers").CoverPath));
         Assert.True(File.Exists(LocalFile("Banners", "subscribe.jpg")));
+
+        // An archive cut in half fails to unpack when the fetch resumes it: the set is to be downloaded again.
+        byte[] archive = File.ReadAllBytes(flowers.ArchivePath);
+        File.WriteAllBytes(flowers.ArchivePath, archive[..(archive.Length / 2)]);
+        File.Delete(flowers.Pictures[1].TexturePath);
+        flowers.Status = PictureSetStatus.NOT_UNPACKED;
+        ContentLoader.Fetch();
+        Assert.True(Engine.RunUntil(() => flowers.Status != PictureSetStatus.NOT_UNPACKED, 20));
+        Assert.Equal(PictureSetStatus.NOT_DOWNLOADED, flowers.Status);
     }
 
     [Fact]
@@ -90,5 +99,11 @@ public class DownloadTests : EngineTest
         LocalTextureLoader.RequestTexture(second, "Banners/subscribe.jpg", image);
         Assert.True(Engine.RunUntil(() => second.loaded, 10));
         Assert.Equal(2, image.mainTexture.width);
+
+        // A file two folders down is cached in its own folder.
+        var third = Add<Holder>("third");
+        LocalTextureLoader.RequestTexture(third, "Animals/Covers/Animals_1.jpg", image);
+        Assert.True(Engine.RunUntil(() => third.loaded, 10));
+        Assert.True(File.Exists(LocalFile("Animals", "Covers", "Animals_1.jpg")));
     }
 }

@@ -31,6 +31,13 @@ public class NavigationTests : EngineTest
         Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.EXIT_FROM_PACKAGE, BackButtonHelper.CurrentState);
         Assert.False(Application.isQuitting);
 
+        // Back closes an info dialog, and only the dialog.
+        GeneratorBehaviour.CreateInfoDialogBox("Info");
+        PressBack();
+        Assert.Null(scene.UI.GetComponentInChildren<DialogBoxBehaviour>());
+        Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.EXIT_FROM_PACKAGE, BackButtonHelper.CurrentState);
+        Assert.NotNull(scene.UI.ActivePage);
+
         // Back closes the open pack, then leaves the game.
         PressBack();
         Assert.Equal(BackButtonHelper.BACK_BUTTON_STATE.EXIT, BackButtonHelper.CurrentState);

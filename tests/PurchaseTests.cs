@@ -56,6 +56,7 @@ public class PurchaseTests : EngineTest
     {
         UnityPurchasing.SetPaid(Subscription, true);
         UnityPurchasing.SetPrice(Subscription, "1,99 €");
+        Add<Assets.Scripts.Shared.Statistics.Statistics>("Statistics");
         MenuScene scene = OpenFlowers();
         Assert.True(Engine.RunUntil(() => UnityPluginsPurchase.Instance.IsInitialized, 5));
         Assert.Equal("1,99 €", Content.Instance.subscriptionItems["sub1"].LocalizedCost);
@@ -67,6 +68,9 @@ public class PurchaseTests : EngineTest
         Assert.True(SubscriptionItem.IsPurchasedActive);
         Assert.False(Content.GetPictureSet("Flowers").CouldBePurchased);
         Assert.True(Content.GetPictureSet("Flowers").Pictures[1].IsFree);
+        // The purchase reaches the statistics.
+        Assert.True(SettingsManager.GetBoolean(SettingsManager.WasPurchase));
+        Assert.Single(Debug.Lines, l => l.Value.StartsWith("Facebook event In_app_purchase"));
 
         // A restore reports success to the restore button.
         SubscriptionItem.IsPurchasedActive = false;
@@ -77,6 +81,8 @@ public class PurchaseTests : EngineTest
         Engine.Frames(3);
         Assert.True(SubscriptionItem.IsPurchasedActive);
         Assert.Equal("Purchases restored successfully!", restore.GetComponentInChildren<UILabel>().text);
+        // A restore is not a new purchase.
+        Assert.Single(Debug.Lines, l => l.Value.StartsWith("Facebook event In_app_purchase"));
     }
 
     [Fact]

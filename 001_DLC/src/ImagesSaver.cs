@@ -97,6 +97,7 @@ public class ImagesSaver : MonoBehaviour
             if (set.Status != PictureSetStatus.AVAILABLE && precompiledContent.PictureSets.ContainsKey(set.Alias))
             {
                 yield return StartCoroutine(copyPrepackagedPictureSet(set));
+                set.UpdateStatus();
             }
         }
 

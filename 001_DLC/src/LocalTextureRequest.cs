@@ -74,11 +74,11 @@ public class LocalTextureRequest
 	public void saveImageToLocal (byte[] bytes)
 	{
 		
-		// Saves only downloads that fell back to the server because the local file was missing.
-		// The folder used is the first segment of the path.
+		// Saves only downloads that fell back to the server because the local file was missing,
+		// in the folder that holds the local file.
 		if(FileUtils.IsURL(PrefixedPath) && needSaveTexture)
 		{
-			var dir = FileUtils.CombinePath ( Location.Local,  _path.Split('/')[0]);
+			var dir = System.IO.Path.GetDirectoryName(LocalPath);
 			if(!Directory.Exists(dir))
 				Directory.CreateDirectory(dir);
 			File.WriteAllBytes(LocalPath, bytes);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Scripts.Shared.Statistics;
 using DLC;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -12,6 +13,8 @@ public class UnityPluginsPurchase : IStoreListener
 
     private IStoreController controller;
     private bool initializing;
+    // The product the user is buying; restores and owned products also come through ProcessPurchase.
+    private string productBeingBought;
 
     public bool IsInitialized
     {
@@ -54,6 +57,7 @@ public class UnityPluginsPurchase : IStoreListener
             PurchaseFailed();
             return;
         }
+        productBeingBought = productId;
         controller.InitiatePurchase(productId);
     }
 
@@ -91,10 +95,20 @@ public class UnityPluginsPurchase : IStoreListener
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         string productId = e.purchasedProduct.id;
+        bool isNewPurchase = productId == productBeingBought;
+        if (isNewPurchase)
+        {
+            productBeingBought = null;
+            StatisticsLogger.TrackPurchase(productId);
+        }
         if (Content.Instance.subscriptionItems.Values.Any(item => item.ProductID == productId))
         {
             SubscriptionItem.IsPurchasedActive = true;
             SubscriptionItem.OnSubscriptionItemPurchased(productId);
+            if (isNewPurchase)
+            {
+                Statistics.TrackSubscriptionPurchased();
+            }
         }
         else
         {
@@ -106,6 +120,7 @@ public class UnityPluginsPurchase : IStoreListener
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
         Debug.Log("Purchase of " + product.id + " failed: " + reason);
+        productBeingBought = null;
         PurchaseFailed();
     }
 

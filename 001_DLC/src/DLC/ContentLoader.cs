@@ -344,11 +344,11 @@ namespace DLC
             PictureSet set = Content.GetPictureSet(alias);
             if (set != null)
             {
-                // Marked available whether or not the unzip reports completion.
-                set.Status = PictureSetStatus.AVAILABLE;
+                // A failed unpack leaves the set to be downloaded again.
+                set.Status = isCompleted ? PictureSetStatus.AVAILABLE : PictureSetStatus.NOT_DOWNLOADED;
                 ContentLoaderEvent e = new ContentLoaderEvent();
                 e.Alias = alias;
-                e.Status = PictureSetStatus.AVAILABLE;
+                e.Status = set.Status;
                 if (UIManager.Instance != null)
                 {
                     UIManager.Instance.ArchiveProcessed(e);

@@ -10,12 +10,12 @@ namespace DialogBox
     /// </summary>
     public static class GeneratorBehaviour
     {
-        private static DialogBoxBehaviour purchaseBox;
+        // The dialog the back key closes: the last one opened but the quit dialog.
+        private static DialogBoxBehaviour closableBox;
 
         public static DialogBoxBehaviour CreatePurchaseBox()
         {
-            purchaseBox = Create(DialogBoxType.YES_NO, "Start a new game? Your progress on this picture will be lost.", null);
-            return purchaseBox;
+            return Create(DialogBoxType.YES_NO, "Start a new game? Your progress on this picture will be lost.", null);
         }
 
         public static DialogBoxBehaviour CreatePurchaseBox(SubscriptionItem item)
@@ -24,8 +24,7 @@ namespace DialogBox
             {
                 return null;
             }
-            purchaseBox = Create(DialogBoxType.PURCHASE, item.getDescription() + " for only " + item.getLocalizedCost() + " !", item);
-            return purchaseBox;
+            return Create(DialogBoxType.PURCHASE, item.getDescription() + " for only " + item.getLocalizedCost() + " !", item);
         }
 
         public static DialogBoxBehaviour CreatePurchaseBox(TradingItem item)
@@ -37,8 +36,7 @@ namespace DialogBox
             string text = string.IsNullOrEmpty(item.getDescription())
                 ? string.Format("You are going to buy {0} for {1}", item.getName(), item.getLocalizedCost())
                 : string.Format("You are going to buy {0} ({1}) for {2}", item.getName(), item.getDescription(), item.getLocalizedCost());
-            purchaseBox = Create(DialogBoxType.PURCHASE, text, item);
-            return purchaseBox;
+            return Create(DialogBoxType.PURCHASE, text, item);
         }
 
         public static DialogBoxBehaviour CreateInfoDialogBox(string message)
@@ -58,11 +56,11 @@ namespace DialogBox
 
         public static void DestroyPurchaseBox()
         {
-            if (purchaseBox != null)
+            if (closableBox != null)
             {
-                purchaseBox.Close();
+                closableBox.Close();
             }
-            purchaseBox = null;
+            closableBox = null;
         }
 
         private static DialogBoxBehaviour Create(DialogBoxType type, string message, TradingITemInterface item)
@@ -74,6 +72,10 @@ namespace DialogBox
             box.AddComponent<UIPanel>().depth = 100;
             DialogBoxBehaviour dialog = box.AddComponent<DialogBoxBehaviour>();
             dialog.Setup(type, message, item);
+            if (type != DialogBoxType.QUIT)
+            {
+                closableBox = dialog;
+            }
             BackButtonHelper.SetCurrentState(type == DialogBoxType.QUIT
                 ? BackButtonHelper.BACK_BUTTON_STATE.CLOSE_QUIT_DIALOG
                 : BackButtonHelper.BACK_BUTTON_STATE.ClOSE_DIALOGBOX);
