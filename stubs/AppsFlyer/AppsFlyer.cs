@@ -3,13 +3,14 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-    static string devKey, appId;
+    static string appId;
 
-    public static void setAppsFlyerKey(string key) { devKey = key; }
+    public static void setAppsFlyerKey(string key) { }
     public static void setAppID(string id) { appId = id; }
     public static void setIsDebug(bool debug) { }
     public static void createValidateInAppListener(string objectName, string callbackMethod, string callbackFailedMethod) { }
     public static void loadConversionData(string objectName, string callbackMethod, string callbackFailedMethod) { }
     public static void trackAppLaunch() { Debug.Log("AppsFlyer app launch tracked for " + appId); }
-    public static string getAppsFlyerId() { return devKey == null ? "" : "stand-in-" + devKey.Length; }
+    // There is no device id here.
+    public static string getAppsFlyerId() { return ""; }
 }

@@ -18,9 +18,8 @@ namespace ChartboostSDK
         static readonly CBSettings instance = new CBSettings();
         public static CBSettings Instance { get { return instance; } }
         public string iOSAppId { get; private set; }
-        public string iOSAppSecret { get; private set; }
         public void SetIOSAppId(string id) { iOSAppId = id; }
-        public void SetIOSAppSecret(string secret) { iOSAppSecret = secret; }
+        public void SetIOSAppSecret(string secret) { }
     }
 
     public class Chartboost : MonoBehaviour

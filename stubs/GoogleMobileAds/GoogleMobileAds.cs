@@ -30,19 +30,16 @@ namespace GoogleMobileAds.Api
     {
         readonly string adUnitId;
         public event EventHandler<EventArgs> OnAdLoaded;
-        public bool IsLoaded { get; private set; }
-        public bool IsShown { get; private set; }
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
             this.adUnitId = adUnitId;
             Debug.Log("AdMob banner " + adUnitId + " " + adSize.Width + "x" + adSize.Height + " at " + position);
         }
 
-        public void LoadAd(AdRequest request) { IsLoaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
-        public void Show() { IsShown = true; Debug.Log("AdMob banner shown: " + adUnitId); }
-        public void Hide() { IsShown = false; Debug.Log("AdMob banner hidden: " + adUnitId); }
-        public void Destroy() { IsShown = IsLoaded = false; }
+        public void LoadAd(AdRequest request) { OnAdLoaded?.Invoke(this, EventArgs.Empty); }
+        public void Show() { Debug.Log("AdMob banner shown: " + adUnitId); }
+        public void Hide() { Debug.Log("AdMob banner hidden: " + adUnitId); }
+        public void Destroy() { }
     }
 
     public class InterstitialAd

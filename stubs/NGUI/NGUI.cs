@@ -11,7 +11,6 @@ public class EventDelegate
 {
     public delegate void Callback();
     readonly Callback callback;
-    public bool oneShot;
 
     public EventDelegate(Callback call) { callback = call; }
     public void Execute() { callback?.Invoke(); }
@@ -19,20 +18,14 @@ public class EventDelegate
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
-        foreach (EventDelegate d in list.ToArray())
-        {
-            d.Execute();
-            if (d.oneShot) list.Remove(d);
-        }
+        foreach (EventDelegate d in list.ToArray()) d.Execute();
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
         EventDelegate existing = list.FirstOrDefault(d => d.callback == callback);
         if (existing != null) return existing;
-        var d = new EventDelegate(callback) { oneShot = oneShot };
+        var d = new EventDelegate(callback);
         list.Add(d);
         return d;
     }
@@ -240,7 +233,6 @@ public class UISprite : UIBasicSprite
         get { UISpriteData s = GetAtlasSprite(); return s == null ? Vector4.zero : new Vector4(s.borderLeft, s.borderBottom, s.borderRight, s.borderTop); }
         set { }
     }
-    public void MakePixelPerfect() { UISpriteData s = GetAtlasSprite(); if (s != null) SetDimensions(s.width, s.height); }
 }
 
 public class UI2DSprite : UIBasicSprite
@@ -249,14 +241,12 @@ public class UI2DSprite : UIBasicSprite
     public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
     public override Texture mainTexture { get { return mSprite?.texture; } set { } }
     public override Vector4 border { get { return mSprite != null ? mSprite.border : Vector4.zero; } set { } }
-    public void MakePixelPerfect() { if (mSprite != null) SetDimensions((int)mSprite.rect.width, (int)mSprite.rect.height); }
 }
 
 public class UITexture : UIBasicSprite
 {
     [SerializeField] Texture mTexture;
     public override Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
-    public void MakePixelPerfect() { if (mTexture != null) SetDimensions(mTexture.width, mTexture.height); }
 }
 
 public class UILabel : UIWidget
@@ -380,8 +370,6 @@ public static class NGUITools
     }
 
     public static void SetActive(GameObject go, bool state) { if (go) go.SetActive(state); }
-    public static bool GetActive(Behaviour b) { return b && b.enabled && b.gameObject.activeInHierarchy; }
-    public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
 
     public static void Destroy(UnityEngine.Object obj)
     {

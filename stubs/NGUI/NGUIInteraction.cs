@@ -320,11 +320,9 @@ public class UIWidgetContainer : MonoBehaviour
 public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement { Horizontal, Vertical, CellSnap }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
     public delegate void OnReposition();
 
     public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine;
     public float cellWidth = 200f;
@@ -339,9 +337,7 @@ public class UIGrid : UIWidgetContainer
     /// <summary>The children that the grid lays out, in order.</summary>
     public List<Transform> GetChildList()
     {
-        List<Transform> list = Children(hideInactive);
-        if (sorting == Sorting.Alphabetic) list = list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
-        return list;
+        return Children(hideInactive);
     }
 
     /// <summary>Places the children in cells, maxPerLine to a row (or column).</summary>
@@ -401,7 +397,7 @@ public class UIScrollView : MonoBehaviour
     public delegate void OnDragNotification();
 
     public Movement movement = Movement.Horizontal;
-    public OnDragNotification onDragStarted, onDragFinished, onMomentumMove, onStoppedMoving;
+    public OnDragNotification onDragFinished, onMomentumMove;
     Vector3 mMomentum;
     bool mPressed, mDragging;
     Vector3 mStartPosition;
@@ -441,7 +437,7 @@ public class UIScrollView : MonoBehaviour
     public void Drag()
     {
         if (!mPressed || UICamera.currentTouch == null) return;
-        if (!mDragging) { mDragging = true; onDragStarted?.Invoke(); }
+        mDragging = true;
         Vector2 d = UICamera.currentTouch.delta;
         MoveRelative(new Vector3(d.x, d.y, 0f));
         mMomentum = new Vector3(d.x, d.y, 0f);
@@ -450,7 +446,7 @@ public class UIScrollView : MonoBehaviour
     // Momentum decays after a release, moving the content on.
     void LateUpdate()
     {
-        if (mPressed || mMomentum.magnitude < 0.01f) { if (!mPressed && mMomentum != Vector3.zero) { mMomentum = Vector3.zero; onStoppedMoving?.Invoke(); } return; }
+        if (mPressed || mMomentum.magnitude < 0.01f) { if (!mPressed) mMomentum = Vector3.zero; return; }
         mMomentum *= 0.8f;
         MoveRelative(mMomentum);
         onMomentumMove?.Invoke();
@@ -658,11 +654,9 @@ public class UIDragDropItem : MonoBehaviour
 public abstract class UITweener : MonoBehaviour
 {
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-    public enum Style { Once, Loop, PingPong }
     public static UITweener current;
 
     public Method method = Method.Linear;
-    public Style style = Style.Once;
     public float duration = 1f;
     public float delay;
     public bool ignoreTimeScale = true;
@@ -691,9 +685,7 @@ public abstract class UITweener : MonoBehaviour
         if (mDelayLeft > 0f) { mDelayLeft -= ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime; return; }
         float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         mFactor += amountPerDelta * delta;
-        if (style == Style.Loop && mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-        else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f)) { mFactor = Mathf.Clamp01(mFactor); mAmountPerDelta = -mAmountPerDelta; }
-        bool finished = style == Style.Once && (mFactor > 1f || mFactor < 0f || duration == 0f);
+        bool finished = mFactor > 1f || mFactor < 0f || duration == 0f;
         mFactor = Mathf.Clamp01(mFactor);
         Sample(mFactor, finished);
         if (!finished) return;

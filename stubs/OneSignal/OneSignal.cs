@@ -11,20 +11,15 @@ public class OneSignal
 
     public class UnityBuilder
     {
-        public string appID, googleProjectNumber;
-        public NotificationOpened notificationOpenedDelegate;
+        public string appID;
 
-        public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
-        {
-            notificationOpenedDelegate = inNotificationOpenedDelegate;
-            return this;
-        }
+        public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate) { return this; }
 
         public void EndInit() { Debug.Log("OneSignal initialized for " + appID); }
     }
 
     public static UnityBuilder StartInit(string appID, string googleProjectNumber = null)
     {
-        return new UnityBuilder { appID = appID, googleProjectNumber = googleProjectNumber };
+        return new UnityBuilder { appID = appID };
     }
 }

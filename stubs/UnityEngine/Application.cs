@@ -92,7 +92,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<int> buttonsDown = new HashSet<int>();
-        static readonly HashSet<int> buttons = new HashSet<int>();
         static int pressFrame = -1;
 
         public static Vector3 mousePosition { get; set; }
@@ -100,10 +99,8 @@ namespace UnityEngine
 
         /// <summary>Host: the key goes down in the next frame (GetKeyDown is true during that frame only).</summary>
         public static void PressKey(KeyCode key) { Expire(); down.Add(key); held.Add(key); pressFrame = Time.frameCount + 1; }
-        /// <summary>Host: the mouse button goes down in the next frame.</summary>
-        public static void PressMouseButton(int button) { Expire(); buttonsDown.Add(button); buttons.Add(button); pressFrame = Time.frameCount + 1; }
         /// <summary>Host: releases every key and button.</summary>
-        public static void ReleaseAll() { down.Clear(); held.Clear(); buttonsDown.Clear(); buttons.Clear(); }
+        public static void ReleaseAll() { down.Clear(); held.Clear(); buttonsDown.Clear(); }
 
         internal static void Reset() { ReleaseAll(); mousePosition = Vector3.zero; }
 
@@ -183,20 +180,16 @@ namespace UnityEngine
                         string[] p = line.Split(new[] { '\t' }, 3);
                         if (p.Length < 3) continue;
                         string key = Uri.UnescapeDataString(p[1]), raw = Uri.UnescapeDataString(p[2]);
-                        values[key] = p[0] == "i" ? int.Parse(raw, CultureInfo.InvariantCulture)
-                            : p[0] == "f" ? float.Parse(raw, CultureInfo.InvariantCulture) : (object)raw;
+                        values[key] = p[0] == "i" ? int.Parse(raw, CultureInfo.InvariantCulture) : (object)raw;
                     }
                 return values;
             }
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
@@ -204,7 +197,7 @@ namespace UnityEngine
 
         public static void Save()
         {
-            var lines = Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(p.Key) + "\t"
+            var lines = Values.Select(p => (p.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(p.Key) + "\t"
                 + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
             File.WriteAllLines(FilePath, lines);
         }

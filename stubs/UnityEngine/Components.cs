@@ -51,8 +51,6 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode) { return Play(animation); }
         public void Stop() { playing = null; }
         public void Stop(string name) { if (playing == name) playing = null; }
-        public void Rewind() { }
-        public void Rewind(string name) { }
         public void Sample() { }
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
@@ -155,8 +153,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Debug.Log("Java call " + className + "." + methodName + " (no Java VM)"); }
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
-        public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
         public T Get<T>(string fieldName) { return GetStatic<T>(fieldName); }
         public T GetStatic<T>(string fieldName)
         {
@@ -172,11 +168,6 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className) { }
     }
-
-    public class AndroidJavaProxy
-    {
-        public AndroidJavaProxy(string javaInterface) { }
-    }
 }
 
 namespace UnityEngine.Events
@@ -188,7 +179,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
@@ -197,7 +187,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
     }
@@ -278,12 +267,8 @@ namespace UnityEngine.UI
     }
 }
 
+// The game only imports this namespace; another assembly sees a namespace only through a type in it.
 namespace UnityEngine.SceneManagement
 {
-
-    public static class SceneManager
-    {
-        public static void LoadScene(int sceneBuildIndex) { Application.LoadLevel(sceneBuildIndex); }
-        public static void LoadScene(string sceneName) { Application.LoadLevel(sceneName); }
-    }
+    public static class SceneManager { }
 }

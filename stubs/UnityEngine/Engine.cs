@@ -148,11 +148,6 @@ namespace UnityEngine
             timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
         }
 
-        internal static bool HasTimer(MonoBehaviour owner, string method)
-        {
-            return timers.Any(t => t.owner == owner && (method == null || t.method == method));
-        }
-
         static void RunTimers()
         {
             foreach (Timer t in timers.ToArray())

@@ -84,16 +84,11 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
 
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.Routine == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.MethodName == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1f); }
         public void CancelInvoke() { Engine.RemoveTimers(this, null); }
         public void CancelInvoke(string methodName) { Engine.RemoveTimers(this, methodName); }
-        public bool IsInvoking() { return Engine.HasTimer(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.HasTimer(this, methodName); }
     }
 
     public class YieldInstruction { }
@@ -145,15 +140,10 @@ namespace UnityEngine
         object waiting;
         float resumeAt;
         internal bool done;
-        internal readonly IEnumerator Routine;
-        internal readonly string MethodName;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Routine = routine;
-            string typeName = routine.GetType().Name;
-            MethodName = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
             stack.Push(routine);
         }
 

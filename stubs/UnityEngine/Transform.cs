@@ -82,8 +82,6 @@ namespace UnityEngine
             if (!destroyed && !owner.destroyed) root.gameObject.UpdateActivation();
         }
 
-        public void Translate(Vector3 translation) { localPosition += rotation * translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 eulers) { localRotation = localRot * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRot * Quaternion.AngleAxis(angle, axis); }

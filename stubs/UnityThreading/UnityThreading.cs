@@ -18,7 +18,6 @@ namespace UnityThreading
                 catch (Exception e) { Debug.LogException(e); }
             }) { IsBackground = true };
         }
-        public bool IsAlive { get { return thread.IsAlive; } }
         public void Start() { thread.Start(); }
         public bool Join(int milliseconds) { return thread.Join(milliseconds); }
     }

@@ -6,7 +6,6 @@ using UnityEngine;
 public class AdFinishedEventArgs : EventArgs
 {
     public bool IsCompletedView { get; set; }
-    public double TimeWatched { get; set; }
 }
 
 public static class Vungle
@@ -29,7 +28,7 @@ public static class Vungle
     public static void playAd(bool incentivized, string user, int orientation)
     {
         if (!initialized) return;
-        var args = new AdFinishedEventArgs { IsCompletedView = CompleteNextView, TimeWatched = CompleteNextView ? 15 : 3 };
+        var args = new AdFinishedEventArgs { IsCompletedView = CompleteNextView };
         CompleteNextView = false;
         Debug.Log("Vungle advert played, " + (args.IsCompletedView ? "watched to the end" : "closed early"));
         UnityThreadHelper.Dispatcher.Dispatch(() => onAdFinishedEvent?.Invoke(args));
