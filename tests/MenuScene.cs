@@ -12,7 +12,6 @@ public sealed class MenuScene
 {
     public UIManager UI;
     public PackageSelectorBuilder Builder;
-    public LoadingScreen Loading;
     public GameButtonsBehavior GameButtons;
     public NewGameButtonBehavior NewGame, Continue;
     public GameObject PurchaseButton;
@@ -54,7 +53,7 @@ public sealed class MenuScene
         UIRoot root = Node<UIRoot>("UI Root", null);
         Transform r = root.transform;
         InterceptorContainer = Node("UI controlls", r);
-        Loading = Node<UIPanel>("Loading Screen", r).gameObject.AddComponent<LoadingScreen>();
+        Node<UIPanel>("Loading Screen", r).gameObject.AddComponent<LoadingScreen>();
         GameObject preloader = Node("Preloader", r);
         preloader.tag = "Preloader";
         preloader.AddComponent<Animation>();
@@ -69,7 +68,8 @@ public sealed class MenuScene
         // The children wake first, so their Start runs before the builder's, as the scene's execution order has it.
         GameObject staging = Node("Staging", r);
         Node("My Collection", staging.transform).AddComponent<AnimatedAlpha>().gameObject.AddComponent<MyCollectionBehavior>();
-        Node("Back Button", staging.transform).AddComponent<BackButtonBehavior>();
+        GameObject back = Node("Back Button", staging.transform);
+        back.AddComponent<BackButtonBehavior>().alpha = back.AddComponent<AnimatedAlpha>();
         Node<UI2DSprite>("Top Panel", staging.transform).gameObject.AddComponent<TopPanelBackgroundManager>();
         Node<UIWidget>("Banner Puzzles", staging.transform).gameObject.AddComponent<BannerPuzzlesBehavior>();
         Settings = Node<UIWidget>("Settings", staging.transform).gameObject.AddComponent<SettingsHolderBehaviour>();
@@ -338,11 +338,11 @@ public sealed class MenuScene
 
     public PackageBehavior Tile(string alias)
     {
-        return UI.GetComponentsInChildren<PackageBehavior>().FirstOrDefault(p => p.Alias == alias);
+        return UI.GetComponentsInChildren<PackageBehavior>().FirstOrDefault(p => p.name == "Package_" + alias);
     }
 
     public string[] TileAliases
     {
-        get { return UI.GetComponentsInChildren<PackageBehavior>().Select(p => p.Alias).ToArray(); }
+        get { return UI.GetComponentsInChildren<PackageBehavior>().Select(p => p.name.Substring("Package_".Length)).ToArray(); }
     }
 }

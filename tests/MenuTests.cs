@@ -93,14 +93,9 @@ public class MenuTests : EngineTest
     public void OpeningAPackShowsItsShowcaseOrItsPreviewWhoseDownloadButtonFetchesIt()
     {
         MenuScene scene = StartMenu();
-        scene.UI.HidePage();
-        scene.PageHidden();
-
-        scene.UI.PackageWasClicked("Flowers", true);
-        Engine.Frames(10);
+        scene.OpenPack("Flowers");
         Assert.IsType<PreviewPageBehaviour>(scene.UI.ActivePage);
         Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Flowers").Pictures.All(p => File.Exists(p.CoverPath)), 10));
-        scene.PageShown();
 
         UIButton download = Add<UIButton>("Download", scene.UI.transform);
         EventDelegate.Add(download.onClick, scene.UI.DownloadRequired);
@@ -178,7 +173,7 @@ public class ChoosingTests : EngineTest
     }
 
     [Fact]
-    public void PlayContinuesAndNewGameAsksThenClearsTheSaveBeforeThePuzzleLevelLoads()
+    public void NewGameAsksThenClearsTheSaveBeforeThePuzzleLevelLoads()
     {
         MenuScene scene = MenuTests.StartMenu();
         SaveStartedGame();

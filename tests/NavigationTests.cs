@@ -149,10 +149,8 @@ public class NavigationTests : EngineTest
 
         scene.UI.StartGame(true);
         Assert.Equal(TutorialController.TUTORIAL_MODE.SECOND_TUTORIAL, TutorialController.GetCurrentTutorialMode);
-        scene.UI.HidePage();
-        scene.PageHidden();
-        scene.UI.PackageWasClicked("Animals", true);
-        Engine.Frames(60);
+        scene.OpenPack("Animals");
+        Engine.Frames(55);
         ScrollHandTweener scrollHand = (ScrollHandTweener)GetField(tutorial, "ScrollHandAnimation");
         Assert.True(scrollHand.gameObject.activeSelf);
 

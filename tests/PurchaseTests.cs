@@ -12,11 +12,7 @@ public class PurchaseTests : EngineTest
     static MenuScene OpenFlowers()
     {
         MenuScene scene = MenuTests.StartMenu();
-        scene.UI.HidePage();
-        scene.PageHidden();
-        scene.UI.PackageWasClicked("Flowers", true);
-        Engine.Frames(5);
-        scene.PageShown();
+        scene.OpenPack("Flowers");
         return scene;
     }
 
@@ -98,7 +94,6 @@ public class PurchaseTests : EngineTest
     public void MyImagesAllowFiveFreePicturesWithoutASubscription()
     {
         for (int picture = 1; picture <= 5; picture++) Assert.True(GalleryPurchasedInfo.isNewGameAllowed(picture));
-        Assert.True(GalleryPurchasedInfo.isNewGameAllowed(3));
         Assert.False(GalleryPurchasedInfo.isNewGameAllowed(6));
         SubscriptionItem.IsPurchasedActive = true;
         Assert.True(GalleryPurchasedInfo.isNewGameAllowed(6));

@@ -31,7 +31,9 @@ public sealed class PuzzleScene
 
         UIWidget panel = EngineTest.Add<UIWidget>("Field Panel", root);
         panel.SetDimensions(192, 154);
-        EngineTest.Add<UIWidget>("Field Frame", root).gameObject.AddComponent<TweenAlpha>();
+        UIWidget frame = EngineTest.Add<UIWidget>("Field Frame", root);
+        frame.gameObject.AddComponent<TweenAlpha>();
+        frame.gameObject.AddComponent<ResizeableFieldBehaviour>();
         s.Field = EngineTest.Add<UIDragDropContainer>("Field", root).transform;
 
         UIScrollView scroller = EngineTest.Add<UIPanel>("Scroller", root).gameObject.AddComponent<UIScrollView>();
@@ -124,10 +126,5 @@ public sealed class PuzzleScene
             UICamera.Click(piece.getGo());
             Engine.Frames(15);
         }
-    }
-
-    public int LockedCount
-    {
-        get { return Puzzle.getPieces().Count(p => p.locked); }
     }
 }

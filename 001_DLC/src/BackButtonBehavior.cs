@@ -11,14 +11,6 @@ public class BackButtonBehavior : MonoBehaviour
 
     public AnimatedAlpha alpha;
 
-    void Awake()
-    {
-        if (alpha == null)
-        {
-            alpha = GetComponent<AnimatedAlpha>() ?? gameObject.AddComponent<AnimatedAlpha>();
-        }
-    }
-
     public void alphaChange(int value)
     {
         alpha.alpha = value;

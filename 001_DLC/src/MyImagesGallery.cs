@@ -48,11 +48,6 @@ public class MyImagesGallery : MonoBehaviour
         Content.MyImages = set;
     }
 
-    public void OpenGalleryPanel()
-    {
-        isGalleryPanelShown = true;
-    }
-
     public void CloseGalleryPanel()
     {
         isGalleryPanelShown = false;

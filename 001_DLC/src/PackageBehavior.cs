@@ -23,11 +23,6 @@ public class PackageBehavior : MonoBehaviour, IHaveTexture
     private bool downloading;
     private Texture cachedTexture;
 
-    public string Alias
-    {
-        get { return set != null ? set.Alias : string.Empty; }
-    }
-
     public bool PackageFavorite
     {
         get { return set != null && set.PackageFavorite; }

@@ -81,7 +81,7 @@ public class SavedGameFile
 }
 
 /// <summary>
-/// Saved games, one file for each picture and difficulty under persistentDataPath/SavedGames.
+/// Saved games, one file for each picture and difficulty in the local folder's SavedGames.
 /// The state is the game of the picture and mode chosen in GameState.
 /// </summary>
 public static class SaveGameManager
@@ -92,12 +92,12 @@ public static class SaveGameManager
 
     private static string Folder
     {
-        get { return Path.Combine(Application.persistentDataPath, "SavedGames"); }
+        get { return FileUtils.CombinePath(Location.Local, "SavedGames"); }
     }
 
     private static string FilePath(SavedGameFile game)
     {
-        return Path.Combine(Folder, game.packageCode + "_" + game.image + "_" + game.difficulty + ".xml");
+        return FileUtils.CombinePath(Folder, game.packageCode + "_" + game.image + "_" + game.difficulty + ".xml");
     }
 
     private static SavedGameFile CurrentGame()

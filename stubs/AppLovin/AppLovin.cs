@@ -1,15 +1,12 @@
 // Stand-in for the AppLovin SDK (an ad service, not rebuilt). Events reach the listener object named by
 // SetUnityAdListener as onAppLovinEventReceived messages in the next frame. A rewarded video ends closed
-// early unless a host has set CompleteNextRewardedView.
+// early.
 using UnityEngine;
 
 public static class AppLovin
 {
     static string listener;
     static bool rewardedLoaded, interstitialLoaded;
-
-    /// <summary>Host: the next rewarded video is watched to the end.</summary>
-    public static bool CompleteNextRewardedView;
 
     static void Send(string ev)
     {
@@ -45,11 +42,9 @@ public static class AppLovin
     {
         if (!rewardedLoaded) { Send("LOADREWARDEDFAILED"); return; }
         rewardedLoaded = false;
-        bool complete = CompleteNextRewardedView;
-        CompleteNextRewardedView = false;
-        Debug.Log("AppLovin rewarded video shown, " + (complete ? "watched to the end" : "closed early"));
+        Debug.Log("AppLovin rewarded video shown, closed early");
         Send("DISPLAYEDREWARDED");
-        Send(complete ? "REWARDAPPROVEDINFO" : "USERCLOSEDEARLY");
+        Send("USERCLOSEDEARLY");
         Send("HIDDENREWARDED");
     }
 }

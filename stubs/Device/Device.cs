@@ -1,5 +1,5 @@
 // Stand-in for the device services the sharing button calls: there is no GSM module and no mail client,
-// so they log what they were asked and keep it for a host to read.
+// so they log what they were asked; the mail asked for is kept for a host to read.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,13 +16,10 @@ public static class EmailSender
 
 public static class MMSSender
 {
-    public static readonly List<string[]> Sent = new List<string[]>();
-
     public static bool isGsmModuleExists() { return false; }
 
     public static void SendMMS(string message, string imagePath)
     {
-        Sent.Add(new[] { message, imagePath });
         Debug.Log("MMS asked: " + message + " with " + imagePath + " (no GSM module)");
     }
 }
