@@ -24,10 +24,6 @@ public class BackButtonBehavior : MonoBehaviour
         PackageSelectorBuilder builder = PackageSelectorBuilder.instance;
         if (builder != null && (isSectionOpened || builder.isMyCollectionActive))
         {
-            foreach (Transform child in builder.openSectionTable.transform)
-            {
-                Destroy(child.gameObject);
-            }
             builder.UpdateSpecialPackagesPosition();
             builder.BackInSection();
         }

@@ -552,6 +552,10 @@ public class PackageSelectorBuilder : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
+        foreach (Transform child in packagesContainerOpenSection)
+        {
+            Destroy(child.gameObject);
+        }
         this.isMyCollectionActive = false;
         packagesContainerSpecial.gameObject.SetActive(false);
         SectionsContainer.gameObject.SetActive(true);

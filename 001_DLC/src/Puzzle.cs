@@ -103,7 +103,8 @@ public class Puzzle : MonoBehaviour
 
         SaveGameManager.GetState();
 
-        // A completed save or a new game is reset so the picture starts fresh rather than reopening finished.
+        // A completed save or a new game is reset so the picture starts fresh rather than reopening
+        // finished.
         if (SaveGameManager.state.completed || GameState.isStartedNewGame)
         {
             SaveGameManager.Reset();
