@@ -81,12 +81,20 @@ public class MenuTests : EngineTest
         // The toggle acts on the pack that is open.
         scene.OpenPack("Animals");
         scene.Favorite.value = true;
+        // Real time passes before the next frame, as it does between a device's frames.
+        System.Threading.Thread.Sleep(200);
         Assert.True(Engine.RunUntil(() => Content.GetPictureSet("Animals").PackageFavorite, 10));
         Engine.Frames(2);
         Assert.True(scene.Tile("Animals").PackageFavorite);
 
         filter.OnFilterButtonPressed();
         Assert.True(filter.NeedShowPackage);
+
+        // The toggle's save holds the favourite, as a restart loads it.
+        Assert.True(Engine.RunUntil(() => !(bool)GetField(scene.Favorite.GetComponent<AddFavoriteButtonBehavior>(), "isContentSaving"), 10));
+        Content.Instance = null;
+        ContentLoader.Load();
+        Assert.True(Content.GetPictureSet("Animals").PackageFavorite);
     }
 
     [Fact]

@@ -55,8 +55,8 @@ public class AddFavoriteButtonBehavior : MonoBehaviour
         try
         {
 
-            // Scene and component access is dispatched to the main thread, while
-            // ContentLoader.Save runs on the worker.
+            // Scene and component access is dispatched to the main thread, and the worker waits
+            // for it before ContentLoader.Save runs, so the save holds the toggled value.
             UnityThreadHelper.Dispatcher.Dispatch(() =>
             {
                 PictureSet picture = DLC.Content.GetPictureSet(code);
@@ -81,7 +81,7 @@ public class AddFavoriteButtonBehavior : MonoBehaviour
                     if (PackageStateChanger.NeedDisableFavoriteMode())
                         FavoriteButton.ChangeSprite(string.Empty);
                 }
-            });
+            }).Wait();
             DLC.ContentLoader.Save();
         }
         catch (Exception)

@@ -1,12 +1,15 @@
 // Stand-in for the AppLovin SDK (an ad service, not rebuilt). Events reach the listener object named by
 // SetUnityAdListener as onAppLovinEventReceived messages in the next frame. A rewarded video ends closed
-// early.
+// early unless a host has set CompleteNextRewardedView.
 using UnityEngine;
 
 public static class AppLovin
 {
     static string listener;
     static bool rewardedLoaded, interstitialLoaded;
+
+    /// <summary>Host: the next rewarded video is watched to the end.</summary>
+    public static bool CompleteNextRewardedView;
 
     static void Send(string ev)
     {
@@ -42,9 +45,11 @@ public static class AppLovin
     {
         if (!rewardedLoaded) { Send("LOADREWARDEDFAILED"); return; }
         rewardedLoaded = false;
-        Debug.Log("AppLovin rewarded video shown, closed early");
+        bool complete = CompleteNextRewardedView;
+        CompleteNextRewardedView = false;
+        Debug.Log("AppLovin rewarded video shown, " + (complete ? "watched to the end" : "closed early"));
         Send("DISPLAYEDREWARDED");
-        Send("USERCLOSEDEARLY");
+        Send(complete ? "REWARDAPPROVEDINFO" : "USERCLOSEDEARLY");
         Send("HIDDENREWARDED");
     }
 }

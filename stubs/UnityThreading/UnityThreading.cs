@@ -1,5 +1,6 @@
 // Stand-in for the UnityThreading plug-in: CreateThread runs its action on a real worker thread, and
-// Dispatcher.Dispatch runs an action on the main thread in the next frame.
+// Dispatcher.Dispatch runs an action on the main thread in the next frame and hands back a task a
+// worker can wait on.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -22,10 +23,21 @@ namespace UnityThreading
         public bool Join(int milliseconds) { return thread.Join(milliseconds); }
     }
 
+    public class Task
+    {
+        internal readonly ManualResetEventSlim done = new ManualResetEventSlim();
+        public void Wait() { done.Wait(); }
+    }
+
     public class Dispatcher
     {
         internal readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
-        public void Dispatch(Action action) { queue.Enqueue(action); }
+        public Task Dispatch(Action action)
+        {
+            var task = new Task();
+            queue.Enqueue(() => { try { action(); } finally { task.done.Set(); } });
+            return task;
+        }
     }
 }
 
