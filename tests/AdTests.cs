@@ -36,6 +36,13 @@ public class AdTests : EngineTest
         Engine.Frames(5);
         Assert.True(locked.IsStrictlyFree);
         Assert.True(locked.IsFree);
+
+        // The next video is AppLovin's; watched to the end, it unlocks the picture too.
+        locked.IsStrictlyFree = false;
+        AppLovin.CompleteNextRewardedView = true;
+        UIManager.PlayVungleVideo();
+        Engine.Frames(5);
+        Assert.True(locked.IsStrictlyFree);
     }
 
     [Fact]
