@@ -58,23 +58,57 @@ public class CatalogueTests : EngineTest
         Assert.True(Content.GetPictureSet("Flowers").Pictures[0].IsStrictlyFree);
         Assert.Equal(PictureStatusState.COMPLETED, Content.GetPictureSet("Animals").Pictures[1].GetStatus(3));
         Assert.True(Content.GetPictureSet("Animals").Pictures[1].GetRotationState(3));
+        // A picture read without a rotation map takes a rotation setting; an unknown alias has no status.
+        Picture bare = new Picture();
+        bare.SetRotationState(3, true);
+        Assert.True(bare.GetRotationState(3));
+        Assert.False(Content.HasSetStatus("Removed", PictureSetStatus.AVAILABLE));
+
+        // A bundle's items are saved as an Items list of Item elements, and read back.
+        var bundleXml = new System.Xml.Serialization.XmlSerializer(typeof(StoreBundle));
+        var text = new StringWriter();
+        bundleXml.Serialize(text, new StoreBundle { BundleID = "b1", ItemsID = new[] { "t1", "t2" } });
+        Assert.Contains("<Items>", text.ToString());
+        Assert.Contains("<Item>t2</Item>", text.ToString());
+        Assert.Equal(new[] { "t1", "t2" }, ((StoreBundle)bundleXml.Deserialize(new StringReader(text.ToString()))).ItemsID);
     }
 
     [Fact]
     public void NewerVersionsReplaceAndMissingKindsAreRemoved()
     {
         Content content = ContentStoreParser.Parse(File.ReadAllText(ServerFile("packages.your.puzzles.droid.v16.json")), new Content());
+        Assert.Equal(1, content.PictureSets["Animals"].AvailableSize);
         string newer = "{\"picture_sets\":[{\"package_id\":\"Animals\",\"version\":2,\"name\":\"Wild animals\",\"size\":2,\"availability\":true}],"
             + "\"sections\":[{\"section_id\":\"free\",\"version\":1,\"name\":\"Changed\",\"content_type\":\"SET\",\"items\":[\"Animals\"]}]}";
         content = ContentStoreParser.Parse(newer, content);
 
         Assert.Equal(new[] { "Animals" }, content.PictureSets.Keys.ToArray());
         Assert.Equal("Wild animals", content.PictureSets["Animals"].Name);
+        // The newer pictures are all shown.
+        Assert.Equal(2, content.PictureSets["Animals"].AvailableSize);
         Assert.Equal("Free Puzzles", content.StoreSections["free"].Name);
         Assert.Empty(content.TradingItems);
         Assert.Empty(content.SoundTracks);
     }
 
+    [Fact]
+    public void OfflineARandomCoverIsOneOnDisk()
+    {
+        string json = "{\"picture_sets\":[{\"package_id\":\"Wild_Cats\",\"size\":2,\"availability\":true,\"cover_index_is_randomized\":true}]}";
+        PictureSet set = ContentStoreParser.Parse(json, new Content()).PictureSets["Wild_Cats"];
+        Directory.CreateDirectory(LocalFile("Textures", "Packages", "Wild_Cats", "Covers"));
+        File.WriteAllBytes(LocalFile("Textures", "Packages", "Wild_Cats", "Covers", "Wild_Cats_2.jpg"), new byte[1]);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            Assert.Equal(set.Pictures[1].CoverPath, set.CoverPath);
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+    }
     internal static string ServerFile(string name)
     {
         return Path.Combine(ContentServer.StaticFileServer.SampleRoot(), "Puzzles", name);

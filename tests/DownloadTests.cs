@@ -100,10 +100,25 @@ public class DownloadTests : EngineTest
         Assert.True(Engine.RunUntil(() => second.loaded, 10));
         Assert.Equal(2, image.mainTexture.width);
 
-        // A file two folders down is cached in its own folder.
+        // A file two folders down is cached in its own folder; the colour asked for tints it.
         var third = Add<Holder>("third");
-        LocalTextureLoader.RequestTexture(third, "Animals/Covers/Animals_1.jpg", image);
+        LocalTextureLoader.RequestTexture(third, "Animals/Covers/Animals_1.jpg", image, false, new Color(1f, 0f, 0f, 1f));
         Assert.True(Engine.RunUntil(() => third.loaded, 10));
         Assert.True(File.Exists(LocalFile("Animals", "Covers", "Animals_1.jpg")));
+        Assert.Equal(new Color(1f, 0f, 0f, 1f), image.color);
+
+        // A texture that cannot be cached still ends its request, so it can be asked for again.
+        File.WriteAllText(LocalFile("BrightColors"), "not a folder");
+        var fourth = Add<Holder>("fourth");
+        LocalTextureLoader.RequestTexture(fourth, "BrightColors/Covers/BrightColors_1.jpg", image);
+        Assert.True(Engine.RunUntil(() => fourth.loaded, 10));
+        var fifth = Add<Holder>("fifth");
+        LocalTextureLoader.RequestTexture(fifth, "BrightColors/Covers/BrightColors_1.jpg", image);
+        Assert.True(Engine.RunUntil(() => fifth.loaded, 10));
+
+        // The loading screen goes once the last request has used up its retries.
+        Add<LoadingScreen>("Loading").ShowLoadingScreenImmediately();
+        LocalTextureLoader.RequestTexture(Add<Holder>("sixth"), "file://" + LocalFile("missing.jpg"), image);
+        Assert.True(Engine.RunUntil(() => !LoadingScreen.isVisible, 20));
     }
 }

@@ -278,6 +278,7 @@ public sealed class MenuScene
         GameObject t = Template("PuzzleImagePrefab");
         t.AddComponent<UIWidget>();
         ImageBehavior image = t.AddComponent<ImageBehavior>();
+        image.IsTextureDynamic = true;
         EngineTest.SetField(image, "_image", Node<UITexture>("Image", t.transform));
         EngineTest.SetField(image, "LoadingText", Node<UILabel>("Loading", t.transform));
         t.AddComponent<UIDragScrollView>();

@@ -64,6 +64,10 @@ public class MenuTests : EngineTest
         Assert.False(sections[1].gameObject.activeSelf);
         scene.DownloadedFilter.OnFilterButtonPressed();
         Assert.All(sections, section => Assert.True(section.gameObject.activeSelf));
+        // A favourite filter with no favourite to show stays off for later rebuilds too.
+        scene.FavoriteFilter.OnFilterButtonPressed();
+        PackageStateChanger.RebuildPackagesInScene();
+        Assert.All(sections, section => Assert.True(section.gameObject.activeSelf));
         AssertNoErrors();
     }
 
@@ -116,6 +120,27 @@ public class MenuTests : EngineTest
         Assert.True(Engine.RunUntil(() => scene.UI.ActivePage is ShowcasePageBehaviour && scene.UI.ActivePage.code == "Flowers", 10));
         Assert.Equal(2, scene.UI.ActivePage.GetComponentsInChildren<ImageBehavior>().Length);
         AssertNoErrors();
+
+        // A thumbnail takes the texture it loaded from disk away with it.
+        ImageBehavior thumbnail = scene.UI.ActivePage.GetComponentsInChildren<ImageBehavior>()[0];
+        Assert.True(Engine.RunUntil(() => GetField(thumbnail, "CashedTexture") != null, 10));
+        Texture loaded = (Texture)GetField(thumbnail, "CashedTexture");
+        Object.Destroy(thumbnail.gameObject);
+        Engine.Frames(2);
+        Assert.True(loaded == null);
+
+        // The first picture taken from the gallery into the empty My Images page makes the page
+        // follow its scroller.
+        scene.OpenPack("MyImages");
+        Picture taken = new Picture("MyImages", 0);
+        Directory.CreateDirectory(Path.GetDirectoryName(taken.TexturePath));
+        File.Copy(Content.GetPictureSet("Flowers").Pictures[0].TexturePath, taken.TexturePath);
+        Directory.CreateDirectory(Path.GetDirectoryName(taken.CoverPath));
+        File.Copy(Content.GetPictureSet("Flowers").Pictures[0].CoverPath, taken.CoverPath);
+        Object.FindObjectOfType<MyImagesGallery>().IsImageFromGalleryChosen();
+        ScrollHorizontalSnap scroller = scene.UI.ActivePage.GetComponent<ShowcasePageBehaviour>().scrollSnap;
+        Assert.Equal(1, Content.MyImages.Size);
+        Assert.Same(scene.UI.gameObject, scroller.PositionListener);
     }
 }
 

@@ -109,6 +109,7 @@ public class NavigationTests : EngineTest
     {
         MenuScene scene = MenuScene.OnMenuLevel();
         TutorialController tutorial = null;
+        TutorialBlackOutButtonBehavior blackoutButton = null;
         System.Action<int, string> build = Engine.LevelLoader;
         Engine.LevelLoader = (level, name) =>
         {
@@ -119,7 +120,8 @@ public class NavigationTests : EngineTest
             tutorial = holder.AddComponent<TutorialController>();
             GameObject blackout = new GameObject("Blackout");
             blackout.SetActive(false);
-            SetField(Add<TutorialBlackOutButtonBehavior>("Blackout Button", blackout.transform), "controller", tutorial);
+            blackoutButton = Add<TutorialBlackOutButtonBehavior>("Blackout Button", blackout.transform);
+            SetField(blackoutButton, "controller", tutorial);
             SetField(tutorial, "tutorialBlackout", blackout);
             SetField(tutorial, "pageHolder", new GameObject("Pages"));
             SetField(tutorial, "GameButtonsStorage", new GameObject("Buttons"));
@@ -153,6 +155,9 @@ public class NavigationTests : EngineTest
         Engine.Frames(55);
         ScrollHandTweener scrollHand = (ScrollHandTweener)GetField(tutorial, "ScrollHandAnimation");
         Assert.True(scrollHand.gameObject.activeSelf);
+        // The page's animation takes the loading screen down; then the hand moves.
+        scene.UI.ChangeLoadingScreenVisibity(0);
+        Assert.True(Engine.RunUntil(() => scrollHand.GetComponent<TweenPosition>() != null, 5));
 
         // A fast swipe over a picture moves on to the slider hand; moving the slider to the game hand.
         GameObject picture = scene.UI.ActivePage.GetComponentInChildren<ImageBehavior>().gameObject;
@@ -160,6 +165,8 @@ public class NavigationTests : EngineTest
         UICamera.Drag(new Vector2(500, 480));
         UICamera.Release(picture);
         Assert.False(scrollHand.gameObject.activeSelf);
+        Engine.Frames(1);
+        Assert.Null(scrollHand.GetComponent<TweenPosition>());
         Assert.True(((Animation)GetField(tutorial, "SliderHandAnimation")).gameObject.activeSelf);
         scene.Difficulty.slider.value = 1f;
         Assert.False(((Animation)GetField(tutorial, "SliderHandAnimation")).gameObject.activeSelf);
@@ -167,6 +174,12 @@ public class NavigationTests : EngineTest
         scene.PageShown();
         scene.UI.StartGame(true);
         Assert.True(TutorialController.TutorialCompleted);
+
+        // A blackout left before its drag stops listening.
+        blackoutButton.EnableDragListener();
+        Object.Destroy(blackoutButton.gameObject);
+        Engine.Frames(1);
+        Assert.DoesNotContain(UICamera.onDrag?.GetInvocationList() ?? new System.Delegate[0], d => d.Target == (object)blackoutButton);
     }
 
     [Fact]
@@ -193,6 +206,12 @@ public class NavigationTests : EngineTest
         Assert.Equal(320, dialog.GetComponentInChildren<UITexture>().width);
         banner.OnBannerButtonClick();
         Assert.Equal("http://puzzles.example/Puzzles", Application.OpenedURLs.Last());
+        // An empty answer is no promotion: it is asked for again, and none reaches the banner.
+        System.IO.File.WriteAllText(LocalFile("empty.xml"), "");
+        string answer = null;
+        new AdRequestHelper().GetRequestFromServer("file://" + LocalFile("empty.xml"), text => answer = text);
+        Engine.RunUntil(() => answer != null, 2);
+        Assert.Null(answer);
 
         HomeBehavior home = Add<HomeBehavior>("Home");
         SetField(home, "customDialog", dialog);

@@ -19,7 +19,7 @@ public sealed class PuzzleScene
     public CongratulationsPopupBehaviour Congratulations;
 
     /// <summary>Loads the puzzle level's objects for the current GameState and runs frames until the game can be played.</summary>
-    public static PuzzleScene Load()
+    public static PuzzleScene Load(bool untilReady = true)
     {
         var s = new PuzzleScene();
         s.Camera = EngineTest.Add<Camera>("Main Camera");
@@ -83,7 +83,7 @@ public sealed class PuzzleScene
         s.Puzzle.finishSplash = s.Congratulations;
         s.Puzzle.progress = progress;
 
-        Assert.True(Engine.RunUntil(() => s.Puzzle.IsGamePlaying, 30), "the puzzle gets ready");
+        if (untilReady) Assert.True(Engine.RunUntil(() => s.Puzzle.IsGamePlaying, 30), "the puzzle gets ready");
         return s;
     }
 

@@ -172,6 +172,49 @@ public class PuzzleTests : EngineTest
         Assert.Equal(1f, scene.Hint.hintImage.GetComponent<UITexture>().color.a);
         UICamera.Click(whole.gameObject);
         Assert.True(scene.Field.gameObject.activeSelf);
+
+        // The zoom buttons widen the hint window by a share of its smallest width, so going back a
+        // step gives back the width of that step.
+        GameObject window = new GameObject("Size Preview Window");
+        window.SetActive(false);
+        SizePreviewWindow zoom = window.AddComponent<SizePreviewWindow>();
+        zoom.SliderChangeSize = Add<UISlider>("Slider", window.transform);
+        zoom.SliderChangeSize.numberOfSteps = 5;
+        zoom.SliderChangeSize.value = 0f;
+        zoom.SliderChangeSize.foregroundWidget = Add<UIWidget>("Foreground", window.transform);
+        zoom.LoupeIncrease = Add<UIButton>("Increase", window.transform);
+        zoom.LoupeDecrease = Add<UIButton>("Decrease", window.transform);
+        zoom.btnClose = Add<UIWidget>("Close", window.transform);
+        zoom.DownPart = Add<UIWidget>("Down Part", window.transform);
+        zoom.DownPart.width = 553;
+        zoom.WindowChange = Add<UITexture>("Window", window.transform);
+        zoom.hintImage = scene.Hint.hintImage;
+        zoom.hintImage.IsInitializedHintSize = true;
+        window.SetActive(true);
+        Engine.Frames(1);
+        Assert.Equal(500, zoom.WindowChange.width);
+        zoom.IncreaseSizeWindow();
+        int oneStep = zoom.WindowChange.width;
+        Assert.True(oneStep > 500);
+        zoom.IncreaseSizeWindow();
+        zoom.DecreaseSizeWindow();
+        Assert.Equal(oneStep, zoom.WindowChange.width);
+    }
+
+    [Fact]
+    public void LeavingThePuzzleWhileItLoadsEndsWithoutAnError()
+    {
+        ChoosePicture(0);
+        // Left before it began preparing, then with its pieces not placed yet.
+        PuzzleScene scene = PuzzleScene.Load(false);
+        Engine.Frames(1);
+        Object.Destroy(scene.Puzzle.gameObject);
+        Engine.Frames(2);
+        scene = PuzzleScene.Load(false);
+        Assert.True(Engine.RunUntil(() => scene.Puzzle.getPieces() != null, 10));
+        Object.Destroy(scene.Puzzle.gameObject);
+        Engine.Frames(2);
+        Assert.DoesNotContain(Debug.Lines, l => l.Key == LogType.Exception);
     }
 
     [Fact]

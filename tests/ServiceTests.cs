@@ -17,6 +17,7 @@ public class ServiceTests : EngineTest
         Assert.Equal(new[] { FeatureManager.AVAILABLE_SDK.VUNGLE, FeatureManager.AVAILABLE_SDK.ONE_SIGNAL, FeatureManager.AVAILABLE_SDK.APP_FLYER,
             FeatureManager.AVAILABLE_SDK.FLURRY, FeatureManager.AVAILABLE_SDK.ADMOB, FeatureManager.AVAILABLE_SDK.APPLOVIN, FeatureManager.AVAILABLE_SDK.VIDEO_REWARDED_UPDATER },
             FeatureManager.UsedFeature.Where(f => f.Value != null).Select(f => f.Key).ToArray());
+        Assert.All(FeatureManager.UsedFeature.Values.Where(f => f != null), f => Assert.True(f.IsActive));
         Assert.NotNull(Object.FindObjectOfType<VungleHelper>());
         Assert.NotNull(Object.FindObjectOfType<OneSignalManager>());
         Assert.NotNull(Object.FindObjectOfType<FlurryReporter>());
@@ -122,8 +123,12 @@ public class ServiceTests : EngineTest
         MenuMusicPlayerNGUI menu = Add<UIWidget>("Menu Music").gameObject.AddComponent<MenuMusicPlayerNGUI>();
         buttons.menuMusic = menu;
         Engine.Frames(1);
-        // Looping keeps the song; next and previous move along the list.
+        // Looping keeps the song; next and previous move along the list, and the music comes back
+        // after the congratulations sound they interrupt.
         UICamera.Click(buttons.StateButtonLoop.gameObject);
+        SetField(MusicPlayer.Instance, "congratulationsTrack", MusicPlayer.Source.clip);
+        MusicPlayer.PlayCongratulations();
+        Assert.Equal(0f, MusicPlayer.Source.volume);
         string[] cycle = { "1-compressed.mp3", "1.mp3", "2.mp3" };
         int before = MusicPlayer.CurrentSong;
         buttons.SetNextSong();
@@ -133,6 +138,7 @@ public class ServiceTests : EngineTest
         Assert.Equal(before, MusicPlayer.CurrentSong);
         Assert.True(Engine.RunUntil(() => MusicPlayer.Source.clip.name == cycle[before], 5));
         Assert.Equal(MusicPlayer.CurrentSong, SettingsManager.GetInt(SettingsManager.CurrentSong));
+        Assert.True(Engine.RunUntil(() => MusicPlayer.Source.volume == 0.65f, 5));
         UICamera.Click(buttons.StateButtonMute.gameObject);
         Assert.True(MusicPlayer.Source.mute && MusicPlayer.Source.loop);
         Assert.True(SettingsManager.GetBoolean(SettingsManager.isMusicMuted) && SettingsManager.GetBoolean(SettingsManager.isMusicLoop));

@@ -51,7 +51,7 @@ public class AdRequestHelper
                 {
                     responce = wc.DownloadString(url);
 
-                    if (!string.IsNullOrEmpty(url))
+                    if (!string.IsNullOrEmpty(responce))
                     {
                         attempts = 6;
                         // The callback is dispatched so it runs on the Unity main thread, not the

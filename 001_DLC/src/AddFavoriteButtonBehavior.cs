@@ -84,8 +84,9 @@ public class AddFavoriteButtonBehavior : MonoBehaviour
             }).Wait();
             DLC.ContentLoader.Save();
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
         isContentSaving = false;
     }

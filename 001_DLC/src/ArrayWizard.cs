@@ -81,7 +81,7 @@ public static class ArrayWizard
         int offset = 0;
         for (int i = 0; i < arr.Length; ++i)
         {
-            if (arr[i] != arg)
+            if (arr[i] != arg || offset == 1)
             {
                 result[i - offset] = arr[i];
             }

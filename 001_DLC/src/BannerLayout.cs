@@ -38,11 +38,11 @@ public class BannerLayout
         {
             GameObject.Destroy(oldBannerContainer.gameObject);
         }
+        // The banners of the destroyed rows leave the list with them.
+        bannersList.Clear();
 
         CreateBannerHorizontalLayout(uiSection, section);
 
-        // bannersList is never cleared, so calling this again on the same layout keeps earlier
-        // banners in the list.
         if (bannersList.Count != 0 )
         {
             uiSection.ContentType = section.ContentType;
@@ -205,7 +205,7 @@ public class BannerLayout
 
     GameObject AddBannerContainer(GameObject parent,int containerWidth,int bannersLentgh)
     {
-        GameObject bannerContainer = NGUITools.AddChild(parent, new UnityEngine.GameObject());
+        GameObject bannerContainer = NGUITools.AddChild(parent);
         bannerContainer.name = "bannerLayout";
 
         var grid = bannerContainer.AddComponent<UIWidget>();

@@ -43,8 +43,12 @@ public class BuyDialogWindowBehavior : MonoBehaviour {
     {
         get
         {
-            // Takes the first subscription item marked active; with none active, product is null.
+            // Takes the first subscription item marked active; with none active, there is no offer
+            // to show.
             var product = DLC.Content.Instance.subscriptionItems.Values.ToList().Find(sItem => sItem.isActive);
+            if (product == null)
+                return string.Empty;
+
             StringBuilder message = new StringBuilder();
             message.AppendFormat("{0} for only {1} !", product.getDescription(), product.getLocalizedCost());
             return message.ToString(); ;

@@ -32,7 +32,7 @@ public static class DateService
     /// </summary>
     public static DateTime UpdateDateTimeFormat(DateTime date)
     {
-        return DateTime.ParseExact(date.ToString(DATE_FORMAT), DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+        return DateTime.ParseExact(date.ToString(DATE_FORMAT), DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal);
     }
 
     private static DateTime getDateTimeFromServer()

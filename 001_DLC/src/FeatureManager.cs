@@ -281,14 +281,14 @@ public class FeatureManager : MonoBehaviour
         }
 
         ExternalSDKFeature sdkFeature = new ExternalSDKFeature();
-        sdkFeature.InitDelegate(() => InstantiateSdk(path, sdkFeature.SdKStorage));
+        sdkFeature.InitDelegate(() => InstantiateSdk(path, ref sdkFeature.SdKStorage));
         return sdkFeature;
     }
 
     /// <summary>
     /// A prefab missing from Resources is skipped without an error.
     /// </summary>
-    private void InstantiateSdk(string path, GameObject SdkStorage)
+    private void InstantiateSdk(string path, ref GameObject SdkStorage)
     {
         if (Resources.Load(path) != null)
         {

@@ -96,6 +96,8 @@ public class ImageBehavior : MonoBehaviour
     {
         StopAllCoroutines();
 
+        // The texture loaded from disk belongs to this thumbnail.
+        Destroy(CashedTexture);
         CashedTexture = null;
         // _image is dereferenced, so it must stay assigned until destruction.
         _image.mainTexture = null;

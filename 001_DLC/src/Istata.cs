@@ -29,7 +29,7 @@ public class Istata : MonoBehaviour {
 	void Start () {
 		// Android-only bridge, passing the current Unity activity and the url to the Java sender.
 		AndroidJavaClass jc1 = new AndroidJavaClass("com.elrenor.istata.StataSender");
-		jc1.Call("SendStataAsync", new object[]{getCurrentActivity(), url});
+		jc1.CallStatic("SendStataAsync", new object[]{getCurrentActivity(), url});
 	}
 	
 	 static AndroidJavaObject getCurrentActivity(){

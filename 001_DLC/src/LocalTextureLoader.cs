@@ -128,11 +128,11 @@ public class LocalTextureLoader : MonoBehaviour
 			if (www.isDone && string.IsNullOrEmpty (www.error)) 
 			{
 				request.OnCompleted (www);
-				// The texture is applied before saving to disk, so a write failure comes after the
-				// pictures are already shown.
-				request.saveImageToLocal(www.bytes);
 				_active.Remove (request.Path);
 				RemoveLoadingScreen ();
+				// The texture is applied and the request ended before saving to disk, so a write
+				// failure comes after the pictures are already shown.
+				request.saveImageToLocal(www.bytes);
 			}
 			else 
 			{
@@ -143,6 +143,10 @@ public class LocalTextureLoader : MonoBehaviour
 				if(request.Retries <= MAX_ATTEMPS_TO_LOAD)
 				{
 					RequestTexture(request);
+				}
+				else
+				{
+					RemoveLoadingScreen ();
 				}
 			}
 		}

@@ -29,6 +29,7 @@ public class LocalTextureRequest
 	}
 	public LocalTextureRequest (IHaveTexture author, string path, UITexture victim, bool hidden, Color32 color): this(author,path,victim)
 	{
+		_color = color;
 		if (hidden) {
 			foreach (UITexture v in _victims) {
 				try {

@@ -77,6 +77,7 @@ public class ManagerAdMob : MonoBehaviour
         if (interstitial != null)
         {
             interstitial.Destroy();
+            interstitial = null;
         }
     }
 
@@ -136,6 +137,8 @@ public class ManagerAdMob : MonoBehaviour
         if (bannerView != null)
         {
             bannerView.Destroy();
+            bannerView = null;
+            isInit = false;
         }
     }
 

@@ -14,7 +14,7 @@ public static class MeshToolbox
 		// Corner order is top-right, bottom-right, top-left, bottom-left; the UV and triangle
 		// arrays index it.
 		Vector3[] verticies= {
-			new Vector3(width,height,0), new Vector3(width,0.0f,0), new Vector3(0,height,0), new Vector3(0.0f,0.0f,0)
+			new Vector3(offsetX+width,offsetY+height,0), new Vector3(offsetX+width,offsetY,0), new Vector3(offsetX,offsetY+height,0), new Vector3(offsetX,offsetY,0)
 		};
 
 		Vector2[] uvs= {

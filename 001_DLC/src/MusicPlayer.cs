@@ -21,6 +21,7 @@ public class MusicPlayer : MonoBehaviour
     private PLAYER_DIRECTION direction;
 
     private bool isCalledNext;
+    private Coroutine loadCoroutine;
 
     #region Variables
 
@@ -152,21 +153,22 @@ public class MusicPlayer : MonoBehaviour
         {
             if (CurrentSong < _player.Count)
             {
-                StartCoroutine(_loadLocal(CurrentSong, true));
+                loadCoroutine = StartCoroutine(_loadLocal(CurrentSong, true));
                 return;
             }
         }
         #region default
-        // Bundled fallback: a single track with id 1, marked loaded so navigation can select it.
-        _countSong = 1;
+        // Bundled fallback: a track with id 0, so it sorts first, marked loaded so navigation can
+        // select it.
+        _countSong = _player.Count + 1;
         CurrentSong = 0;
         SoundTrackInfo info = new SoundTrackInfo();
         info.Filename = "1-compressed.mp3";
-        info.id = 1;
+        info.id = 0;
         info.LocalStoragePath = Path.Combine(Application.streamingAssetsPath, info.Filename);
         info.isTrackLoaded = true;
         AddTrackToPlayer(info);
-        StartCoroutine(_loadLocal(CurrentSong, true));
+        loadCoroutine = StartCoroutine(_loadLocal(CurrentSong, true));
         #endregion
     }
 
@@ -214,15 +216,16 @@ public class MusicPlayer : MonoBehaviour
         if (_player[nextPosition].isTrackLoaded)
         {
             CurrentSong = nextPosition;
-            // Stops a pending load so an older one cannot swap the clip afterwards.
-            StopAllCoroutines();
-            StartCoroutine(_loadLocal(CurrentSong, true));
+            // Stops a pending load so an older one cannot swap the clip afterwards; the volume
+            // restore after the congratulations sound keeps running.
+            if (loadCoroutine != null) StopCoroutine(loadCoroutine);
+            loadCoroutine = StartCoroutine(_loadLocal(CurrentSong, true));
         }
     }
 
     /// <summary>
-    /// Wraps around: RIGHT past the end returns 0, LEFT past 0 returns Count-1. E.g. loaded
-    /// [yes,no,yes], CurrentSong 0, RIGHT gives 2.
+    /// Wraps around: RIGHT past the end returns the first loaded track, LEFT past 0 the last
+    /// loaded one. E.g. loaded [yes,no,yes], CurrentSong 0, RIGHT gives 2.
     /// </summary>
     private int getNextPlayerPosition()
     {
@@ -235,7 +238,7 @@ public class MusicPlayer : MonoBehaviour
                     return i;
                 }
             }
-            return 0;
+            return Mathf.Max(0, _player.FindIndex(item => item.isTrackLoaded));
         }
         else
         {
@@ -246,7 +249,7 @@ public class MusicPlayer : MonoBehaviour
                     return i;
                 }
             }
-            return _player.Count - 1;
+            return Mathf.Max(0, _player.FindLastIndex(item => item.isTrackLoaded));
         }
     }
 

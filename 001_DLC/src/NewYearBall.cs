@@ -153,9 +153,9 @@ public class NewYearBall : MonoBehaviour {
 		if (_cachedTransform.rotation.eulerAngles.z >= 300)
 		{
 			_ballDirection = RIGHT;
-			// Speed becomes one fifth of the offset to zero; from 350 the offset is -10, so each
+			// Speed becomes one fifth of the distance to upright; from 350 that is 10, so each
 			// step is 2 degrees.
-			_ballRotationSpeed = _cachedTransform.rotation.eulerAngles.z - 360;
+			_ballRotationSpeed = 360 - _cachedTransform.rotation.eulerAngles.z;
 		}
 		else
 		{

@@ -868,7 +868,8 @@ public class PackageSelectorBuilder : MonoBehaviour
         GameObject page = GameObject.Find("Page_" + Content.MyImages.Alias);
         ShowcasePageBehaviour pageBehaviour = page.GetComponent<ShowcasePageBehaviour>();
         GameObject pageScroller = GameObject.Find(page.name + "/Page Scroller/Page Scroller Content");
-        if (Content.MyImages.Size < 1)
+        // The first image gives the page its listener.
+        if (Content.MyImages.Size == 1)
         {
             pageBehaviour.SetListener(Content.MyImages.Size, uiManager.gameObject);
         }

@@ -119,9 +119,11 @@ public static class PackageStateChanger
             // UNKNOWN means both toggles are off and everything shows, so no dialog.
             if (needShowDialogBox() && CurrentFilterState != FILTERS_STATE.UNKNOWN)
             {
-                // Turns off only the flag for the filter just requested.
+                // Turns off only the flag for the filter just requested; the current state
+                // follows once the dialog has its message.
                 FiltersDictionary[state] = false;
                 DialogBox.GeneratorBehaviour.CreateInfoDialogBox(DialogBoxMessage);
+                CurrentFilterState = getCurrentState();
                 if (callback != null)
                     callback.Invoke(string.Empty);
                 PackageStateChanger.callback -= callback;

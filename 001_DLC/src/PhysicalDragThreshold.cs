@@ -22,10 +22,10 @@ public class PhysicalDragThreshold : MonoBehaviour
 
     private void SetDragThreshold()
     {
-        if (eventSystem != null)
+        if (eventSystem != null && Screen.dpi > 0)
         {
             // 0.5 cm at 326 dpi gives 0.5 * 326 / 2.54 = 64 px. If Screen.dpi reports 0 (unknown),
-            // the threshold becomes 0.
+            // the default threshold stays.
             eventSystem.pixelDragThreshold = (int)(dragThresholdCM * Screen.dpi / inchToCm);
         }
     }

@@ -205,6 +205,8 @@ public class Puzzle : MonoBehaviour
             TextureWizard.Reset();
             cutting = true;
             TextureWizard.StartTexturePreparation(overlap, SaveGameManager.state.seed);
+            www.Dispose();
+            www = null;
         }
         // Update does nothing until this is set, so no cut or placement step runs before the
         // texture has loaded.
@@ -218,13 +220,16 @@ public class Puzzle : MonoBehaviour
     {
         StopAllCoroutines();
 
+        // Left before Prepare ran, there is nothing to clean up.
+        if (puzzleStack == null)
+            return;
         puzzleStack.Dispose();
         puzzleStack = null;
-        // Every slot is assumed filled; this loop expects placing to have completed before the
-        // object is destroyed.
+        // Left while still placing, the slots not reached yet are empty.
         for (int i = 0; i < puzzlePieces.Length; ++i)
         {
-            puzzlePieces[i].Dispose();
+            if (puzzlePieces[i] != null)
+                puzzlePieces[i].Dispose();
         }
         puzzlePieces = null;
         _pieceAtlas.spriteMaterial.mainTexture = null;

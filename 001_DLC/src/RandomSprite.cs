@@ -27,7 +27,7 @@ public class RandomSprite : MonoBehaviour
                 // the call returns 0, so the loop still ends.
                 randomSpriteName = spriteName + Random.Range(0, spriteCount);
 
-                if (!bufferHash.Contains(randomSpriteName) || bufferHash.Count == spriteCount)
+                if (!bufferHash.Contains(randomSpriteName) || bufferHash.Count >= spriteCount)
                 {
                     sp.spriteName = randomSpriteName;
                     bufferHash.Add(randomSpriteName);

@@ -18,7 +18,7 @@ public class ScrollHandTweener : MonoBehaviour
         yPosition = transform.localPosition.y;
     }
 
-    private void OnDisabled()
+    private void OnDisable()
     {
         Destroy(_tweenPosition);
         Destroy(_tweenScale);

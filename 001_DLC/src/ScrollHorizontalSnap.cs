@@ -90,6 +90,8 @@ public class ScrollHorizontalSnap : MonoBehaviour
     private void OnDestroy()
     {
         UICamera.onPress -= this.onPress;
+        if (texturesManager != null)
+            Destroy();
 
         // Hides both arrows on teardown. The manager or its arrow controller may already be gone,
         // hence the null checks.
@@ -250,11 +252,12 @@ public class ScrollHorizontalSnap : MonoBehaviour
 
 	        // The very high spring strength makes the jump near-instant. The old value is restored
 	        // for normal scrolling.
+	        // screen - 1 gives the child index. If the screen is out of range, CurrentScreen and
+	        // the spring strength stay unchanged.
+	        Transform target = transform.GetChild(0).GetChild(screen - 1);
 	        var tempSpring = centerScroll.springStrength;
 	        centerScroll.springStrength = 10000f;
-	        // screen - 1 gives the child index. If the screen is out of range, CurrentScreen stays
-	        // unchanged.
-	        centerScroll.CenterOn(transform.GetChild(0).GetChild(screen - 1));
+	        centerScroll.CenterOn(target);
 	        centerScroll.springStrength = tempSpring;
 
 	        CurrentScreen = screen;

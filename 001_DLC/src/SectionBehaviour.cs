@@ -174,9 +174,8 @@ public class SectionBehaviour : MonoBehaviour, IHaveTexture
 				textureURL = storeSection.PictureSets[Random.Range(0, storeSection.PictureSets.Count)].CoverPath;
 			}
 
-			if (currentSectionStore.HideToggle)
+			if (currentSectionStore.HideToggle && sectionToggle != null)
 			{
-				// Unlike the branch above, this does not null-check sectionToggle.
 				Destroy(sectionToggle.gameObject);
 			}
 			

@@ -66,9 +66,9 @@ public class SizePreviewWindow : MonoBehaviour
     {
         if (!_clickButton)
         {
-            // The growth uses the current width, not the minimum, so repeated calls compound. With
-            // _minWidth=500, width=600, value=1 and 30%, the new width is 680.
-            float newWidth = _minWidth + _percentChangeWindow * WindowChange.width * SliderChangeSize.value;
+            // The growth is a share of the minimum width, so the width follows the slider. With
+            // _minWidth=500, value=1 and 30%, the new width is 650.
+            float newWidth = _minWidth + _percentChangeWindow * _minWidth * SliderChangeSize.value;
             WindowChange.width = (int)newWidth;
             btnClose.UpdateAnchors();
         }

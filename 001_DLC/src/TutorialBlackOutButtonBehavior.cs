@@ -22,4 +22,9 @@ public class TutorialBlackOutButtonBehavior : MonoBehaviour
             controller.OnBlackOutTextureDragged();
         }
     }
+
+    private void OnDestroy()
+    {
+        UICamera.onDrag -= onDrag;
+    }
 }

@@ -363,10 +363,10 @@ public class UIManager : MonoBehaviour {
 					
 					// The checks run in order and later ones override earlier ones. A paid set
 					// with the paid status suppressed that is not for subscription shows DOWNLOAD,
-					// with the button enabled only while it is downloading or not unpacked. The
+					// with the button enabled only while it is not downloaded or not unpacked. The
 					// image of the day wins over everything.
 					if(pSet.CouldBePurchased && pSet.SuppressStatusPaid && !pSet.isForSubscription) {
-						isDownloadButtonCouldBeShown  = ((pSet.Status == PictureSetStatus.DOWNLOADING || pSet.Status == PictureSetStatus.NOT_UNPACKED));
+						isDownloadButtonCouldBeShown  = ((pSet.Status == PictureSetStatus.NOT_DOWNLOADED || pSet.Status == PictureSetStatus.NOT_UNPACKED));
 						state = PreviewOptionsPanelBehaviour.PreviewOptionsPanelState.DOWNLOAD;
 					}
 					

@@ -203,10 +203,9 @@ public class WoobleGameObject : MonoBehaviour
         if (_cachedTransform.rotation.eulerAngles.z >= 300f)
         {
             _ballDirection = RIGHT;
-            // Over the lower side this gives a negative speed, for example 350 gives -10. It is
-            // divided by 5 below; in the loop the negative speed times RIGHT still turns toward 0,
-            // but the check speed <= 0 is already true for it, so StopBall runs on the first pass.
-            _ballRotationSpeed = _cachedTransform.rotation.eulerAngles.z - 360f;
+            // Over the lower side the speed is the distance to upright, for example 350 gives 10.
+            // It is divided by 5 below, and RIGHT turns it toward 0.
+            _ballRotationSpeed = 360f - _cachedTransform.rotation.eulerAngles.z;
         }
         //up sides
         else

@@ -153,6 +153,7 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Debug.Log("Java call " + className + "." + methodName + " (no Java VM)"); }
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
+        public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }
         public T Get<T>(string fieldName) { return GetStatic<T>(fieldName); }
         public T GetStatic<T>(string fieldName)
         {

@@ -85,6 +85,7 @@ namespace UnityEngine
         }
 
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 
         public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1f); }
         public void CancelInvoke() { Engine.RemoveTimers(this, null); }

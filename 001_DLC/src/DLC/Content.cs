@@ -527,8 +527,9 @@ namespace DLC
 
         public static bool HasSetStatus(string key, PictureSetStatus status)
         {
-            // Throws if the alias names no known set, because GetPictureSet then returns null.
-            return Instance == null ? false : GetPictureSet(key).Status == status;
+            // An alias that names no known set has no status.
+            PictureSet set = Instance == null ? null : GetPictureSet(key);
+            return set != null && set.Status == status;
         }
 
         /// <summary>

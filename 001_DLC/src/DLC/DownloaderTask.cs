@@ -114,6 +114,7 @@ namespace DLC
 		{
 			// The attempt count rises before each request, so the first run is attempt 1.
 			_currentAttempt++;
+			if (_www != null) _www.Dispose();
 			_www = new WWW(_from);
 		}
 

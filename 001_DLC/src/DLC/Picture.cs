@@ -92,6 +92,10 @@ namespace DLC
 
 		public void SetRotationState(int mode, bool isEnabled)
 		{
+            if (PieceRotation == null)
+            {
+                PieceRotation = new SerializableDictionary<int, bool>();
+            }
 			PieceRotation[mode] = isEnabled;
 		}
 

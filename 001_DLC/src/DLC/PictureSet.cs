@@ -358,9 +358,9 @@ namespace DLC
                     string[] files = Directory.GetFiles(dirPath);
                     foreach (string f in files)
                     {
-                        // Cover file names carry a one-based number after the first underscore,
+                        // Cover file names carry a one-based number after the last underscore,
                         // e.g. "x_3.jpg" gives index 2. A name without that shape throws here.
-                        index = int.Parse(f.Split('_')[1].Split(new string[] { ".jpg" }, System.StringSplitOptions.None)[0]) - 1;
+                        index = int.Parse(f.Split('_').Last().Split(new string[] { ".jpg" }, System.StringSplitOptions.None)[0]) - 1;
                         if (index == currentCoverIndex)
                         {
                             return currentCoverIndex;
@@ -448,6 +448,8 @@ namespace DLC
                 CoverRibbon = pictureSet.CoverRibbon;
                 Size = pictureSet.Size;
                 Pictures = pictureSet.Pictures;
+                _freePictures = pictureSet._freePictures;
+                UpdatePicturesAvailability();
                 Autoload = pictureSet.Autoload;
                 DateFrame = pictureSet.DateFrame;
                 SuppressStatusPaid = pictureSet.SuppressStatusPaid;

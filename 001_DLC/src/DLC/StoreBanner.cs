@@ -87,11 +87,11 @@ namespace DLC
 		}
 
 		/// <summary>
-		/// Compares the item objects looked up by ID.
+		/// Compares the item objects looked up by ID; an ID with no item is not intercepted.
 		/// </summary>
 		public bool CanIntercept(string id)
 		{
-			return this.Intercepts.Contains(Content.GetTradingItemByItemID(id));
+			return Content.GetTradingItemByItemID(id) != null && this.Intercepts.Contains(Content.GetTradingItemByItemID(id));
 		}
 
 		[System.Xml.Serialization.XmlIgnore]

@@ -15,7 +15,8 @@ namespace DLC
         public string TradingItemID = string.Empty;
         public bool SuppressAutoload = false;
 
-        [XmlElement("Items")]
+        [XmlArray("Items")]
+        [XmlArrayItem("Item")]
         public string[] ItemsID;
 
         public StoreBundle()

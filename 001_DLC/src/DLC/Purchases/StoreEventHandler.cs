@@ -81,13 +81,13 @@ namespace DLC.Purchases
 
         /// <summary>
         /// A bundle first grants its contained items silently; the bought item itself is then
-        /// handled with silent set to true as well.
+        /// handled loudly, with analytics and a rebuild.
         /// </summary>
         public void onItemPurchased(PurchasableVirtualItem pvi, string payload)
         {
             var productID = getVirtualItemProductID(pvi);
-            _purchaseBundle(pvi, false);
-            _purchaseItem(pvi, true);
+            _purchaseBundle(pvi, true);
+            _purchaseItem(pvi, false);
             UIManager.HidePurchaseDialog(productID);
         }
 
@@ -253,9 +253,8 @@ namespace DLC.Purchases
 
                     try
                     {
-                        // Looks up by product id, not item id; a lookup that throws counts as
-                        // missing and the good is added.
-                        VirtualGood vg = StoreInfo.GetItemByItemId(tradingItem.ProductID) as VirtualGood;
+                        // A lookup that throws counts as missing and the good is added.
+                        VirtualGood vg = StoreInfo.GetItemByItemId(tradingItem.ItemID) as VirtualGood;
                         if ((vg != null) && vg.Name != newVG.Name)
                             virtualItem.Add(newVG);
                     }

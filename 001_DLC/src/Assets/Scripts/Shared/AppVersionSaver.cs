@@ -45,9 +45,10 @@ namespace Assets.Scripts.Shared
             XmlSerializer _serializer = new XmlSerializer(typeof(ApplicationSettings));
 
             // Despite the variable name, the file is parsed as XML. File.ReadAllText cannot read
-            // streaming assets on platforms where they are packed, such as Android, and a missing
-            // file throws here, outside the try block.
-            string dataAsJson = File.ReadAllText(Application.streamingAssetsPath + "/" + temporaryTextFileName);
+            // streaming assets on platforms where they are packed, such as Android; there, and
+            // with the file missing, the empty text fails to deserialize below.
+            string path = Application.streamingAssetsPath + "/" + temporaryTextFileName;
+            string dataAsJson = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
             using (StringReader reader = new StringReader(dataAsJson))
             {
 

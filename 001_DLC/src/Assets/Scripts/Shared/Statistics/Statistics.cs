@@ -97,8 +97,8 @@ namespace Assets.Scripts.Shared.Statistics
                 }
 
 
-                // Minute subscribers fire each time the counter wraps after passing 60.
-                if (minuteTickCounter < 60)
+                // Minute subscribers fire on every 60th second tick, when the counter wraps.
+                if (minuteTickCounter < 59)
                 {
                     minuteTickCounter++;
                 }
