@@ -91,7 +91,8 @@ namespace DLC
 		/// </summary>
 		public bool CanIntercept(string id)
 		{
-			return Content.GetTradingItemByItemID(id) != null && this.Intercepts.Contains(Content.GetTradingItemByItemID(id));
+			TradingItem item = Content.GetTradingItemByItemID(id);
+			return item != null && this.Intercepts.Contains(item);
 		}
 
 		[System.Xml.Serialization.XmlIgnore]
