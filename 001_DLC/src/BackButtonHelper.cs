@@ -164,20 +164,20 @@ public class BackButtonHelper : MonoBehaviour
 
     void OnLevelWasLoaded(int level)
     {
-        // Level 1 is never recorded, so PreviousLevelLoaded holds the last other level.
-        if (level != 1)
+        // The menu level is never recorded, so PreviousLevelLoaded holds the last other level.
+        if (level != (int)GlobalConst.SceneName.StartScene)
             PreviousLevelLoaded = level;
 
 
         switch (level)
         {
-            // Back in scene 1, the key exits and a new back-load is allowed.
-            case 1:
+            // Back in the menu scene, the key exits and a new back-load is allowed.
+            case (int)GlobalConst.SceneName.StartScene:
                 isBackSceneLoaded = false;
                 BackButtonHelper.CurrentState = BackButtonHelper.BACK_BUTTON_STATE.EXIT;
                 break;
-            case 2:
-                // In scene 2 a feature flag chooses between the quit dialog and going straight
+            case (int)GlobalConst.SceneName.LevelScene:
+                // In the puzzle scene a feature flag chooses between the quit dialog and going straight
                 // back.
                 if (FeatureManager.IsShowQuitDialog())
                     BackButtonHelper.CurrentState = BackButtonHelper.BACK_BUTTON_STATE.OPEN_QUIT_DIALOG;

@@ -28,7 +28,7 @@ public class InterstitialUpdater : MonoBehaviour {
     {
         get
         {
-            return SettingsManager.GetInt("FullScreen_Counter") == 10;
+            return SettingsManager.GetInt(SettingsManager.FullScreenCounter) == 10;
         }
     }
 
@@ -68,8 +68,8 @@ public class InterstitialUpdater : MonoBehaviour {
         }
 
         // Shows an ad when the mode is on and the counter is at 5, or when a puzzle is finished in
-        // scene 2.
-        if ((IsHellFullScreenModeOn && FullScreenCounter == 5) || (IsHellFullScreenModeOn && Application.loadedLevel == 2 && Puzzle.IsPuzzleFinished))
+        // the puzzle scene.
+        if ((IsHellFullScreenModeOn && FullScreenCounter == 5) || (IsHellFullScreenModeOn && Application.loadedLevel == (int)GlobalConst.SceneName.LevelScene && Puzzle.IsPuzzleFinished))
         {
             Debug.Log("CALLED SHOW ADS !!!!!!!!!!!!!!!!!!!!!!!!!!!!");
             changeInterstitalQuqeue();
@@ -78,11 +78,11 @@ public class InterstitialUpdater : MonoBehaviour {
 
 
 
-        // Before the mode is on, each finished puzzle in scene 2 with a connection adds 1, and the
-        // tenth turns the mode on.
-        if (Application.loadedLevel == 2 && InternetStatus.isInternetConnectionPossibleExists() && !IsHellFullScreenModeOn && Puzzle.IsPuzzleFinished)
+        // Before the mode is on, each finished puzzle in the puzzle scene with a connection adds 1,
+        // and the tenth turns the mode on.
+        if (Application.loadedLevel == (int)GlobalConst.SceneName.LevelScene && InternetStatus.isInternetConnectionPossibleExists() && !IsHellFullScreenModeOn && Puzzle.IsPuzzleFinished)
         {
-            SettingsManager.SetInt("FullScreen_Counter", SettingsManager.GetInt("FullScreen_Counter") + 1);
+            SettingsManager.SetInt(SettingsManager.FullScreenCounter, SettingsManager.GetInt(SettingsManager.FullScreenCounter) + 1);
         }
 
         // The counter advances after the show check, so starting from 5 an ad shows on every fifth

@@ -233,10 +233,10 @@ public class PackageSelectorBuilder : MonoBehaviour
         string packageToOpenAlias = string.Empty;
         // On the very first run the default pack opens and the flag is stored. Later runs reopen
         // the pack of the last used picture, or no pack when there is none.
-        if (!SettingsManager.GetBoolean("IS_APP_ALREADY_RUNNING", false))
+        if (!SettingsManager.GetBoolean(SettingsManager.IS_APP_ALREADY_RUNNING, false))
         {
             packageToOpenAlias = DEFAULT_PACKAGE_TO_OPEN_ALIAS;
-            SettingsManager.SetBoolean("IS_APP_ALREADY_RUNNING", true);
+            SettingsManager.SetBoolean(SettingsManager.IS_APP_ALREADY_RUNNING, true);
             if (!isMyCollectionWasOpened)
             {
                 Content.LastOpenSection = "Free Puzzles";

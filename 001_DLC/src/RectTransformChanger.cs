@@ -44,9 +44,9 @@ public class RectTransformChanger : MonoBehaviour
         {
             ChangeBottomPositionWithADS();
             IsAds = (!AdsDestroyer.isNoAdsPurchased());
-            // With no-ads bought, the offset is 0 in scene 1 and 0.14 in other scenes; otherwise
+            // With no-ads bought, the offset is 0 in the menu scene and 0.14 in other scenes; otherwise
             // it is the ad fraction.
-            changeOffsetMin(AdsDestroyer.isNoAdsPurchased() ? (Application.loadedLevel ==1?0 : 0.14f) : bottomPositionWithAds);
+            changeOffsetMin(AdsDestroyer.isNoAdsPurchased() ? (Application.loadedLevel == (int)GlobalConst.SceneName.StartScene ? 0 : 0.14f) : bottomPositionWithAds);
         }
     }
 
@@ -58,11 +58,11 @@ public class RectTransformChanger : MonoBehaviour
     {
         if (ScreenSizeHelper.NeedChangeScreenSize())
         {
-            if (Application.loadedLevel == 1)
+            if (Application.loadedLevel == (int)GlobalConst.SceneName.StartScene)
             {
                 bottomPositionWithAds = 0.1401875f;
             }
-            else if (Application.loadedLevel == 2)
+            else if (Application.loadedLevel == (int)GlobalConst.SceneName.LevelScene)
             {
                 bottomPositionWithAds = .2854167f;
             }
@@ -71,11 +71,11 @@ public class RectTransformChanger : MonoBehaviour
         }
         else
         {
-            if (Application.loadedLevel == 1)
+            if (Application.loadedLevel == (int)GlobalConst.SceneName.StartScene)
             {
                 bottomPositionWithAds = 0.1482292f;
             }
-            else if (Application.loadedLevel == 2)
+            else if (Application.loadedLevel == (int)GlobalConst.SceneName.LevelScene)
             {
                 bottomPositionWithAds = 0.2734375f;
             }

@@ -44,8 +44,8 @@ namespace DLC
         /// </summary>
         public static bool IsPurchasedActive
         {
-            get { return SettingsManager.GetBoolean("Subscription_Item_Purchases", false); }
-            set { SettingsManager.SetBoolean("Subscription_Item_Purchases", value); }
+            get { return SettingsManager.GetBoolean(SettingsManager.SUBSCRIPTION_ITEM_PURCHASED, false); }
+            set { SettingsManager.SetBoolean(SettingsManager.SUBSCRIPTION_ITEM_PURCHASED, value); }
         }
 
         /// <summary>

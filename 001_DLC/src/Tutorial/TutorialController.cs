@@ -69,11 +69,11 @@ namespace Tutorial
         {
             get
             {
-                return (TUTORIAL_MODE)SettingsManager.GetInt("tutorial_mode");
+                return (TUTORIAL_MODE)SettingsManager.GetInt(SettingsManager.TUTORIAL_MODE);
             }
             set
             {
-                SettingsManager.SetInt("tutorial_mode", (int)value);
+                SettingsManager.SetInt(SettingsManager.TUTORIAL_MODE, (int)value);
             }
         }
 
