@@ -24,9 +24,9 @@ public class ButtonToolbarStateSwitcherBehaviour : MonoBehaviour
     
     private void UpdateTweenPosition()
     {
-        TweenPosition temp = this.GetComponent<TweenPosition>();
-        temp.from = temp.cachedTransform.localPosition;
-        temp.to = temp.from + Vector3.right*323f;
+        TweenPosition tween = this.GetComponent<TweenPosition>();
+        tween.from = tween.cachedTransform.localPosition;
+        tween.to = tween.from + Vector3.right*323f;
     }
     
     /// <summary>

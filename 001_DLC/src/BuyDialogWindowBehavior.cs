@@ -23,8 +23,7 @@ public class BuyDialogWindowBehavior : MonoBehaviour {
         get
         {
             // Reads the picture set of the page currently active in UIManager.
-            var temp = DLC.Content.GetPictureSet(UIManager.Instance.ActivePage.code);
-            var product = temp.TradingItem;
+            var product = DLC.Content.GetPictureSet(UIManager.Instance.ActivePage.code).TradingItem;
             StringBuilder message = new StringBuilder();
             // The description in parentheses is added only when it is non-empty.
             if (string.IsNullOrEmpty(product.getDescription()))

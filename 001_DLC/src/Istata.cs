@@ -34,8 +34,7 @@ public class Istata : MonoBehaviour {
 	
 	 static AndroidJavaObject getCurrentActivity(){
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject obj = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		return obj;
+		return jc.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 	#endregion
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class OneSignalManager : MonoBehaviour
 {
-    private static OneSignal.NotificationOpened hk;
+    private static OneSignal.NotificationOpened notificationOpenedHandler;
 
     [SerializeField]
     private string AndroidAppID = "YOUR_ANDROID_ONESIGNAL_APP_ID";

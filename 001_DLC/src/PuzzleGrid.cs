@@ -102,22 +102,21 @@ public static class PuzzleGrid
 
     public static int closestPointIndex(Vector3 victim)
     {
-        int frcs = 0;
+        int closest = 0;
 
-        float distanceFirst = distance(victim, points[frcs]);
-        float a = distanceFirst;
+        float closestDistance = distance(victim, points[closest]);
 
         for (int i = 1; i < points.Length; ++i)
         {
-            distanceFirst = distance(victim, points[i]);
-            if (distanceFirst < a)
+            float pointDistance = distance(victim, points[i]);
+            if (pointDistance < closestDistance)
             {
-                frcs = i;
-                a = distanceFirst;
+                closest = i;
+                closestDistance = pointDistance;
             }
         }
 
-        return frcs;
+        return closest;
     }
 
     private static float _getXbyX(int x)

@@ -90,9 +90,9 @@ public class WoobleGameObject : MonoBehaviour
     //change ball restrictions and rotation speed
     private void UpdateBallMoving()
     {
-        float temp = UnityEngine.Random.Range(0.4f, 1f);
-        tempRestrictions = _ballRotationRestrictions * temp;
-        SetRandomBallRotationSpeed(temp);
+        float speedCoef = UnityEngine.Random.Range(0.4f, 1f);
+        tempRestrictions = _ballRotationRestrictions * speedCoef;
+        SetRandomBallRotationSpeed(speedCoef);
     }
 
     private void FixedUpdate()
