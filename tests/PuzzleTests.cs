@@ -225,9 +225,9 @@ public class PuzzleTests : EngineTest
         string first = Content.GetPictureSet("BrightColors").Pictures[0].TexturePath;
         string second = Content.GetPictureSet("BrightColors").Pictures[1].TexturePath;
         int seed = SaveGameManager.state.seed;
-        Assert.True(TextureWizard.PreparationRequired(0.5f, seed, first));
+        Assert.True(TextureWizard.PreparationReusable(0.5f, seed, first));
         TextureWizard.LoadTexture(TextureWizard.originalTexture, second);
-        Assert.False(TextureWizard.PreparationRequired(0.5f, seed, second));
+        Assert.False(TextureWizard.PreparationReusable(0.5f, seed, second));
     }
 
     [Fact]

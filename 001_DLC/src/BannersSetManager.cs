@@ -33,7 +33,7 @@ public class BannersSetManager : MonoBehaviour
 
         this._centerScroll = _grid.GetComponent<UICenterOnChild>();
         // IsCalled is set once momentum scrolling happens and is never reset here.
-        this._scroll.onMomentumMove += called;
+        this._scroll.onMomentumMove += OnMomentumMove;
     }
 
     private void Start()
@@ -46,7 +46,7 @@ public class BannersSetManager : MonoBehaviour
             _scroll.enabled = false;
     }
 
-    private void called()
+    private void OnMomentumMove()
     {
         IsCalled = true;
     }
@@ -102,7 +102,7 @@ public class BannersSetManager : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        _scroll.onMomentumMove -= called;
+        _scroll.onMomentumMove -= OnMomentumMove;
         StopAllCoroutines();
     }
 }

@@ -43,7 +43,7 @@ public class MusicPlayer : MonoBehaviour
     private bool initialize;
     private AudioSource soundsPlayer;
 
-    private List<SoundTrackInfo> _player;
+    private List<SoundTrackInfo> _playlist;
 
     private const float SourceVolume = 0.65f;
 
@@ -81,9 +81,9 @@ public class MusicPlayer : MonoBehaviour
         Source.volume = SourceVolume;
         soundsPlayer.volume = 1f;
         direction = PLAYER_DIRECTION.RIGHT;
-        _player = new List<SoundTrackInfo>();
+        _playlist = new List<SoundTrackInfo>();
         NeedUpdateMusic = false;
-        // LoadMusic fills _player first; PlayDefaultMusic adds the bundled track only when the
+        // LoadMusic fills _playlist first; PlayDefaultMusic adds the bundled track only when the
         // list is empty or CurrentSong is past its end.
         LoadMusic();
         PlayDefaultMusic();
@@ -149,9 +149,9 @@ public class MusicPlayer : MonoBehaviour
 
     private void PlayDefaultMusic()
     {
-        if (_player.Count > 0)
+        if (_playlist.Count > 0)
         {
-            if (CurrentSong < _player.Count)
+            if (CurrentSong < _playlist.Count)
             {
                 loadCoroutine = StartCoroutine(_loadLocal(CurrentSong, true));
                 return;
@@ -160,7 +160,7 @@ public class MusicPlayer : MonoBehaviour
         #region default
         // Bundled fallback: a track with id 0, so it sorts first, marked loaded so navigation can
         // select it.
-        _countSong = _player.Count + 1;
+        _countSong = _playlist.Count + 1;
         CurrentSong = 0;
         SoundTrackInfo info = new SoundTrackInfo();
         info.Filename = "1-compressed.mp3";
@@ -213,7 +213,7 @@ public class MusicPlayer : MonoBehaviour
 
         // If the chosen slot is not downloaded, nothing changes and the current song keeps playing
         // state.
-        if (_player[nextPosition].isTrackLoaded)
+        if (_playlist[nextPosition].isTrackLoaded)
         {
             CurrentSong = nextPosition;
             // Stops a pending load so an older one cannot swap the clip afterwards; the volume
@@ -231,25 +231,25 @@ public class MusicPlayer : MonoBehaviour
     {
         if (direction == PLAYER_DIRECTION.RIGHT)
         {
-            for (int i = CurrentSong + 1; i < _player.Count; i++)
+            for (int i = CurrentSong + 1; i < _playlist.Count; i++)
             {
-                if (_player[i].isTrackLoaded)
+                if (_playlist[i].isTrackLoaded)
                 {
                     return i;
                 }
             }
-            return Mathf.Max(0, _player.FindIndex(item => item.isTrackLoaded));
+            return Mathf.Max(0, _playlist.FindIndex(item => item.isTrackLoaded));
         }
         else
         {
             for (int i = CurrentSong - 1; i >= 0; i--)
             {
-                if (_player[i].isTrackLoaded)
+                if (_playlist[i].isTrackLoaded)
                 {
                     return i;
                 }
             }
-            return Mathf.Max(0, _player.FindLastIndex(item => item.isTrackLoaded));
+            return Mathf.Max(0, _playlist.FindLastIndex(item => item.isTrackLoaded));
         }
     }
 
@@ -273,22 +273,22 @@ public class MusicPlayer : MonoBehaviour
     private void AddTrackToPlayer(SoundTrackInfo trackInfo)
     {
         // An existing filename is replaced in place; only new entries trigger a re-sort by id.
-        var tracksExist = _player.Exists(item => item.Filename == trackInfo.Filename);
+        var tracksExist = _playlist.Exists(item => item.Filename == trackInfo.Filename);
         if (tracksExist)
         {
-            int index = _player.FindIndex(item => item.Filename == trackInfo.Filename);
-            _player[index] = trackInfo;
+            int index = _playlist.FindIndex(item => item.Filename == trackInfo.Filename);
+            _playlist[index] = trackInfo;
         }
         else
         {
-            _player.Add(trackInfo);
+            _playlist.Add(trackInfo);
             SortPlayerList();
         }
     }
 
     private void SortPlayerList()
     {
-        _player = _player.OrderBy(item => item.id).ToList();
+        _playlist = _playlist.OrderBy(item => item.id).ToList();
     }
 
     public void InitialiZeSource()
@@ -327,9 +327,9 @@ public class MusicPlayer : MonoBehaviour
 
     private IEnumerator _loadLocal(int index, bool needToPlay)
     {
-        if (_player[index] != null)
+        if (_playlist[index] != null)
         {
-            using (WWW www = new WWW(_player[index].LocalStoragePath))
+            using (WWW www = new WWW(_playlist[index].LocalStoragePath))
             {
                 yield return www;
                 // The previous clip is destroyed before replacement so decoded clips do not pile
@@ -381,7 +381,7 @@ public class MusicPlayer : MonoBehaviour
 
     private void OnDownloadCompleted(DLC.DownloaderTask task)
     {
-        int index = _player.FindIndex(item => item.LocalStoragePath == ("file:///" + task.To));
-        _player[index].isTrackLoaded = true;
+        int index = _playlist.FindIndex(item => item.LocalStoragePath == ("file:///" + task.To));
+        _playlist[index].isTrackLoaded = true;
     }
 }

@@ -192,7 +192,7 @@ public class Puzzle : MonoBehaviour
 
         // When this returns true the cut is skipped and placing starts at once; otherwise cutting
         // is driven frame by frame from Update.
-        if (TextureWizard.PreparationRequired(overlap, SaveGameManager.state.seed, path))
+        if (TextureWizard.PreparationReusable(overlap, SaveGameManager.state.seed, path))
         {
             progress.ReportingMode = ProgressReporterBehaviour.Mode.PLACE;
             started = true;

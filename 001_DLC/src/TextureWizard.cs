@@ -57,7 +57,7 @@ public static class TextureWizard
 		mappedTexture = null;
 	}
 
-	public static bool PreparationRequired(float overlap,int seed, string victimTexturePath)
+	public static bool PreparationReusable(float overlap,int seed, string victimTexturePath)
 	{
 		// True when grid size, seed and path match the last preparation; overlap is not compared.
 		bool same = _xPieces==PuzzleGrid.X && _yPieces==PuzzleGrid.Y && _seed==seed && _path==victimTexturePath;
@@ -268,7 +268,7 @@ public static class TextureWizard
     {
         if (position.x >= 0 && position.x < _w && position.y >= 0 && position.y < _h)
         {
-            Point(_position(position), color, alpha);
+            Point(_pixelIndex(position), color, alpha);
         }
     }
 
@@ -278,8 +278,8 @@ public static class TextureWizard
         _pixels[position] = Color32.Lerp(_pixels[position], color, alpha);
     }
 
-    private static int _position(Vector2 position){
-		return (int)Mathf.Clamp((int)Mathf.CeilToInt(position.y)*_w+position.x,0,_w*_h-1);
+    private static int _pixelIndex(Vector2 position){
+		return (int)Mathf.Clamp(Mathf.CeilToInt(position.y)*_w+position.x,0,_w*_h-1);
 	}
 
 

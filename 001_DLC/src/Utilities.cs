@@ -8,7 +8,7 @@ public class Utilities
     /// </summary>
     public static T Construct<F, T>(F Base) where T : F, new()
     {
-        T type = new T();
+        T result = new T();
         
 
         PropertyInfo[] properties = typeof(F).GetProperties();
@@ -23,10 +23,10 @@ public class Utilities
                 // The value is read through T's property on the F instance. This works because T
                 // derives from F, but a property that is new in T and not declared by F would
                 // throw.
-                derivedProperty.SetValue(type, derivedProperty.GetValue(Base, null), null);
+                derivedProperty.SetValue(result, derivedProperty.GetValue(Base, null), null);
             }
         }
 
-        return type;
+        return result;
     }
 }
