@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AppsFlyerHelper : MonoBehaviour
 {
-    private static string ApssFlyerDevKey = string.Empty;
+    private static string AppsFlyerDevKey = string.Empty;
     private static string AppId = string.Empty;
 
     private static AppsFlyerHelper Instance = null;
@@ -26,15 +26,15 @@ public class AppsFlyerHelper : MonoBehaviour
     /// <summary>
     /// Must be called before Start, which reads these keys; otherwise they stay empty.
     /// </summary>
-    public static void SetupAppsFlyer(string ApssFlyerDevKey, string AppId)
+    public static void SetupAppsFlyer(string AppsFlyerDevKey, string AppId)
     {
-        AppsFlyerHelper.ApssFlyerDevKey = ApssFlyerDevKey;
+        AppsFlyerHelper.AppsFlyerDevKey = AppsFlyerDevKey;
         AppsFlyerHelper.AppId = AppId;
     }
 
     private void InitAppsFlyer()
     {
-        AppsFlyer.setAppsFlyerKey(ApssFlyerDevKey);
+        AppsFlyer.setAppsFlyerKey(AppsFlyerDevKey);
         AppsFlyer.setAppID(AppId);
         AppsFlyer.setIsDebug(false);
 

@@ -14,7 +14,7 @@ public class BannersSetManager : MonoBehaviour
 
     UIGrid _grid;
 
-    private bool updateBannersManulaly = false;
+    private bool updateBannersManually = false;
     public bool IsCalled = false;
 
     UICenterOnChild _centerScroll;
@@ -38,7 +38,7 @@ public class BannersSetManager : MonoBehaviour
 
     private void Start()
     {
-        updateBannersManulaly = true;
+        updateBannersManually = true;
 
         if (_grid.GetChildList().Count > 1)
             carosel.Init();
@@ -86,7 +86,7 @@ public class BannersSetManager : MonoBehaviour
     /// </summary>
     public void Next(Transform nextObject)
     {
-        updateBannersManulaly = true;
+        updateBannersManually = true;
         _centerScroll.Recenter();
 
         _centerScroll.CenterOn(nextObject);

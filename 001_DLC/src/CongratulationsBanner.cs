@@ -32,19 +32,18 @@ using System;
                 // Example: url "u", slot "s", type "t", size "1024x768" gives
                 // "u/?pool=s&disp_t=1&size=1024x768".
                 finalUrl = url + "/?pool=" + slot + "&disp_" + bannerType + "=1&size=" + bannerSize;
-                string[] splittedsBannerSize = bannerSize.Split(new string [] {"x"}, StringSplitOptions.None);
-                // The first number is stored as height and the second as width, and the Vector2
-                // keeps that order.
-                float bannerHight = float.Parse(splittedsBannerSize[0]);
-                float bannerWidth = float.Parse(splittedsBannerSize[1]);
+                string[] bannerSizeParts = bannerSize.Split(new string [] {"x"}, StringSplitOptions.None);
+                // Width first, then height.
+                float bannerWidth = float.Parse(bannerSizeParts[0]);
+                float bannerHeight = float.Parse(bannerSizeParts[1]);
                 // Example: "1024x768" becomes (512, 384); smaller sizes pass through unchanged.
-                if (bannerHight >= 1024 && bannerWidth >= 768)
+                if (bannerWidth >= 1024 && bannerHeight >= 768)
                 {
                     //Divide it by 2 , just to fit to screen
-                    bannerHight /= 2;
                     bannerWidth /= 2;
+                    bannerHeight /= 2;
                 }
-                BannerSize = new Vector2(bannerHight, bannerWidth);
+                BannerSize = new Vector2(bannerWidth, bannerHeight);
             }
             catch
             {

@@ -34,10 +34,10 @@ public class EasedSnap : MonoBehaviour
 
     public void snapAfterRotate(Vector2 _target)
     {
-        StartCoroutine(snapCorounite(_target));
+        StartCoroutine(snapCoroutine(_target));
     }
 
-    IEnumerator snapCorounite(Vector2 _target)
+    IEnumerator snapCoroutine(Vector2 _target)
     {
         yield return new WaitForSeconds(0.05f);
         piece.easingRotation(_target);

@@ -48,7 +48,7 @@ public class InterstitialUpdater : MonoBehaviour {
     /// <summary>
     /// Cycles 1 to 5 and wraps from 5 to 1, e.g. 3, 4, 5, 1.
     /// </summary>
-    private static void IncreaseFullcreenCounter()
+    private static void IncreaseFullScreenCounter()
     {
         if (FullScreenCounter == 5)
             FullScreenCounter = 1;
@@ -72,7 +72,7 @@ public class InterstitialUpdater : MonoBehaviour {
         if ((IsHellFullScreenModeOn && FullScreenCounter == 5) || (IsHellFullScreenModeOn && Application.loadedLevel == (int)GlobalConst.SceneName.LevelScene && Puzzle.IsPuzzleFinished))
         {
             Debug.Log("CALLED SHOW ADS !!!!!!!!!!!!!!!!!!!!!!!!!!!!");
-            changeInterstitalQuqeue();
+            changeInterstitialQueue();
         }
 
 
@@ -88,10 +88,10 @@ public class InterstitialUpdater : MonoBehaviour {
         // The counter advances after the show check, so starting from 5 an ad shows on every fifth
         // call.
         if(IsHellFullScreenModeOn)
-            IncreaseFullcreenCounter();
+            IncreaseFullScreenCounter();
     }
 
-    private static void changeInterstitalQuqeue()
+    private static void changeInterstitialQueue()
     { 
         {
                 ManagerAdMob.ShowInterstitial();

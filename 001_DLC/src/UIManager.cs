@@ -865,7 +865,7 @@ public class UIManager : MonoBehaviour {
 			}
 			
 			Instance.ShowPage(page, needShowPage);
-			ResetLastUsedPicteSet(code);
+			ResetLastUsedPictureSet(code);
 		} else {
 			if (page == null) {
 				page = PackageSelectorBuilder.instance.CreatePage<PreviewPageBehaviour>(code).GetComponent<PageBehaviour>();
@@ -925,7 +925,7 @@ public class UIManager : MonoBehaviour {
 
 
 
-	void ResetLastUsedPicteSet(string code) {
+	void ResetLastUsedPictureSet(string code) {
 		PictureSet set = Content.GetPictureSet(code);
 		if (Content.LastUsed != null && set.Alias.Equals(Content.LastUsed.PictureSetAlias)) {
 			Content.LastUsed = null;
