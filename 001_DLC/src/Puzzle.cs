@@ -162,15 +162,15 @@ public class Puzzle : MonoBehaviour
     void CreateAtlas()
     {
         _pieceAtlasForFlash = gameObject.AddComponent<UIAtlas>();
-        Material m = new Material((Shader)Shader.Find("Custom/Brightness"));
-        m.SetTexture("_MainTex", TextureWizard.mappedTexture);
-        _pieceAtlasForFlash.spriteMaterial = m;
+        Material flashMaterial = new Material(Shader.Find("Custom/Brightness"));
+        flashMaterial.SetTexture("_MainTex", TextureWizard.mappedTexture);
+        _pieceAtlasForFlash.spriteMaterial = flashMaterial;
         _pieceAtlasForFlash.enabled = false;
 
         _pieceAtlas = gameObject.AddComponent<UIAtlas>();
-        Material m2 = new Material((Shader)Shader.Find("Unlit/Transparent Colored"));
-        m2.SetTexture("_MainTex", TextureWizard.mappedTexture);
-        _pieceAtlas.spriteMaterial = m2;
+        Material pieceMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+        pieceMaterial.SetTexture("_MainTex", TextureWizard.mappedTexture);
+        _pieceAtlas.spriteMaterial = pieceMaterial;
     }
 
     void PrepareScroller()
