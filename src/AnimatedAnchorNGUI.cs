@@ -12,26 +12,26 @@ public class AnimatedAnchorNGUI : MonoBehaviour {
     public float AnchorBottom;
 
 
-    UI2DSprite _object;
+    UI2DSprite _sprite;
 
 
     void Awake()
     {
-        _object = GetComponent<UI2DSprite>();
+        _sprite = GetComponent<UI2DSprite>();
         // Called from Awake so the anchors apply before the first frame.
         LateUpdate();
     }
 
     void LateUpdate()
     {
-        if (_object != null)
+        if (_sprite != null)
         {
             // Each field is the anchor's relative position, with a zero pixel offset.
-            _object.leftAnchor.Set(AnchorLeft, 0f);
-            _object.rightAnchor.Set(AnchorRight, 0f);
-            _object.topAnchor.Set(AnchorTop, 0f);
-            _object.bottomAnchor.Set(AnchorBottom, 0f);
-            _object.Update();
+            _sprite.leftAnchor.Set(AnchorLeft, 0f);
+            _sprite.rightAnchor.Set(AnchorRight, 0f);
+            _sprite.topAnchor.Set(AnchorTop, 0f);
+            _sprite.bottomAnchor.Set(AnchorBottom, 0f);
+            _sprite.Update();
         }
     }
 }

@@ -59,11 +59,10 @@ public class BannerLayout
 
     GameObject AddBannerToRow(DLC.StoreBanner banner, Transform row)
     {
-        GameObject bannerInstanse = null;
-        bannerInstanse = NGUITools.AddChild(row.gameObject, bannerPrefab);
-        var bannerbehaviour = bannerInstanse.GetComponent<BannerBehaviour>();
+        GameObject bannerInstance = NGUITools.AddChild(row.gameObject, bannerPrefab);
+        var bannerbehaviour = bannerInstance.GetComponent<BannerBehaviour>();
         bannerbehaviour.SetBannerProperties(banner);
-        return bannerInstanse;
+        return bannerInstance;
     }
 
     void CreateBannerHorizontalLayout(SectionBehaviour uiSection, DLC.StoreSection section)

@@ -81,14 +81,14 @@ public class ButtonFilterBehaviour : MonoBehaviour
 	/// </summary>
 	private bool _checkAvailabilityBorederPieces()
 	{
-		var count = false;
+		var available = false;
 		for(var i = 0; i < Puzzle.Instance.getSize(); )
 		{
 			if(!Puzzle.Instance.getPieces()[i].onField)
 			{
 				if(Puzzle.Instance.getPieces()[i].isBorderPiece())
 				{
-					count = true;
+					available = true;
 				}
 			}
 			if(i >= PuzzleGrid.X && i % PuzzleGrid.X == 0 && i < Puzzle.Instance.getSize() - PuzzleGrid.X)
@@ -101,6 +101,6 @@ public class ButtonFilterBehaviour : MonoBehaviour
 			}
 		}
 		
-		return count;
+		return available;
 	}
 }

@@ -56,8 +56,8 @@ using System.Linq;
             void UpdateItemColor()
             {
                 // Example: scale x 1.05 gives 1 - 0.3 = 0.7, then Min caps alpha at 0.5.
-                float temp = (1 - (transform.localScale.x - 1)*6);
-                alpha.alpha = Math.Min(_alphaMinValue, temp);
+                float scaledAlpha = (1 - (transform.localScale.x - 1)*6);
+                alpha.alpha = Math.Min(_alphaMinValue, scaledAlpha);
             }
 
         }

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Shared
     /// </summary>
     public class AppVersionSaver
     {
-        private static string temporaryTextFileName = "Version.xml";
+        private static string versionFileName = "Version.xml";
         private static ApplicationSettings _appSettings;
 
         public static ApplicationSettings AppSettings
@@ -47,9 +47,9 @@ namespace Assets.Scripts.Shared
             // Despite the variable name, the file is parsed as XML. File.ReadAllText cannot read
             // streaming assets on platforms where they are packed, such as Android; there, and
             // with the file missing, the empty text fails to deserialize below.
-            string path = Application.streamingAssetsPath + "/" + temporaryTextFileName;
-            string dataAsJson = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
-            using (StringReader reader = new StringReader(dataAsJson))
+            string path = Application.streamingAssetsPath + "/" + versionFileName;
+            string dataAsXml = File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+            using (StringReader reader = new StringReader(dataAsXml))
             {
 
                 try
