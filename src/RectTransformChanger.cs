@@ -29,7 +29,7 @@ public class RectTransformChanger : MonoBehaviour
     /// <summary>
     /// Static entry point that does nothing when no instance exists.
     /// </summary>
-    public static void СhangePosition()
+    public static void ChangePosition()
     {
         if (_instance != null)
         {

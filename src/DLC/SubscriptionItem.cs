@@ -173,7 +173,7 @@ namespace DLC
             Content.Instance._onpurchaseItem(true, true);
             UIManager.HidePurchaseDialog(string.Empty);
             AdsDestroyer.destroyAds();
-            RectTransformChanger.СhangePosition();
+            RectTransformChanger.ChangePosition();
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace DLC
         /// </summary>
         public static void OnSubscriptionItemEnded()
         {
-            RectTransformChanger.СhangePosition();
+            RectTransformChanger.ChangePosition();
             ManagerAdMob.ShowBanner();
             SubscribeButtonBehavior.UpdateButtonState();
         }
