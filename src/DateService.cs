@@ -14,7 +14,7 @@ public static class DateService
     /// Seeded from local time, cut to whole seconds, so a value exists before any server call.
     /// </summary>
     static DateTime _currentDate = UpdateDateTimeFormat(DateTime.Now);
-	static bool _isTimeGerFromServer = false;
+	static bool _isTimeGotFromServer = false;
 	/// <summary>
 	/// The first read blocks while the server is contacted. Later reads return the cached value.
 	/// </summary>
@@ -39,7 +39,7 @@ public static class DateService
 	{
 		// Only one attempt per run. A failed attempt also sets the flag, so local time stays in
 		// use.
-		if(!_isTimeGerFromServer)
+		if(!_isTimeGotFromServer)
 		{
 			try
 			{
@@ -54,7 +54,7 @@ public static class DateService
 	                //We know response format from site http://tf.nist.gov/tf-cgi/servers.cgi
 	                //so we know that datetime begin with 8 index and lenght is 17
 	                var utcDateTimeString = response.Substring(7, 17);
-	                _currentDate = DateTime.ParseExact(utcDateTimeString, "yy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+	                _currentDate = DateTime.ParseExact(utcDateTimeString, DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
 	            }
 
 			}
@@ -64,7 +64,7 @@ public static class DateService
 	            Debug.LogException(e);
 	            _currentDate = UpdateDateTimeFormat(DateTime.Now);
 			}
-			_isTimeGerFromServer = true;
+			_isTimeGotFromServer = true;
 		}
         return _currentDate;
     }

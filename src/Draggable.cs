@@ -308,7 +308,7 @@ public class Draggable : UIDragDropItem
     {
         _widjet.ResizeCollider();
     }
-    #region Useless methods
+    #region Drag state
     public void disableDrag()
     {
         _disabled = true;

@@ -76,13 +76,13 @@ namespace DLC
 		{
 			get
 			{
-				var little = new List<TradingItem>();
+				var result = new List<TradingItem>();
 				foreach(string id in this.InterceptsIDs)
 				{
-					little.Add(Content.GetTradingItemByItemID(id));
+					result.Add(Content.GetTradingItemByItemID(id));
 				}
 
-				return little;
+				return result;
 			}
 		}
 

@@ -58,13 +58,13 @@ namespace DLC
         {
             get
             {
-                var little = new List<TradingItem>();
+                var result = new List<TradingItem>();
                 foreach(string id in this.ItemsID)
                 {
-                    little.Add(Content.GetTradingItemByItemID(id));
+                    result.Add(Content.GetTradingItemByItemID(id));
                 }
 
-                return little;
+                return result;
             }
         }
 

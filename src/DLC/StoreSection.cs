@@ -69,20 +69,20 @@ namespace DLC
 		{
 			get
 			{
-				var little = new List<StoreBanner>();
+				var result = new List<StoreBanner>();
 				if (ContentType == StoreSectionContentType.BANNER || ContentType == StoreSectionContentType.BANNERS_SET) {
 					foreach(string id in ContentIDs){
-						StoreBanner bann = Content.GetBanner(id);
-						if(bann != null) {
+						StoreBanner banner = Content.GetBanner(id);
+						if(banner != null) {
 							// Subscription banners are hidden once the player has an active
 							// subscription.
-							if( !bann.isForSubscription || (bann.isForSubscription && !SubscriptionItem.IsPurchasedActive) ) {
-								little.Add(Content.GetBanner(id));
+							if( !banner.isForSubscription || (banner.isForSubscription && !SubscriptionItem.IsPurchasedActive) ) {
+								result.Add(Content.GetBanner(id));
 							}
 						}
 					}
 				}
-				return little;
+				return result;
 			}
 		}
 
@@ -101,15 +101,15 @@ namespace DLC
 		{
 			get
 			{
-				var little = new List<PictureSet>();
+				var result = new List<PictureSet>();
 				if (ContentType == StoreSectionContentType.PACKAGE)
 				{
 					foreach (string alias in ContentIDs)
 					{
-						little.Add(Content.GetPictureSet(alias));
+						result.Add(Content.GetPictureSet(alias));
 					}
 				}
-				return little;
+				return result;
 			}
 		}
 
