@@ -75,8 +75,7 @@ public class LocalTextureLoader : MonoBehaviour
 		{
 			if( vic != null && vic == _img)
 			{
-				Texture texture = vic.mainTexture;
-				return texture;
+				return vic.mainTexture;
 			}
 		}
 		return null;
