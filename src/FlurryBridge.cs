@@ -1,25 +1,20 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-[Serializable]
 public class FlurryBridge : MonoBehaviour
 {
-	[NonSerialized]
 	private static FlurryBridge instance;
-
-	public FlurryBridge() { }
 
 	public void Awake()
 	{
 		// Any later copy destroys its own GameObject, so the first instance survives scene loads.
 		if (instance != null && instance != this)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
-			UnityEngine.Object.DontDestroyOnLoad(gameObject);
+			DontDestroyOnLoad(gameObject);
 			instance = this;
 		}
 	}
@@ -31,11 +26,8 @@ public class FlurryBridge : MonoBehaviour
 
 	public static void LogEvent(string name, Dictionary<string,string> @params)
 	{
-		object[] args = { name, @params };
 		// SendMessage passes one argument, so name and params travel as a single object array; a
 		// receiver must accept object[].
-		instance.gameObject.SendMessage("LogEvent", args);
+		instance.gameObject.SendMessage("LogEvent", new object[] { name, @params });
 	}
-
-	public void Main() { }
 }
