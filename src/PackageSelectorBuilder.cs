@@ -307,8 +307,8 @@ public class PackageSelectorBuilder : MonoBehaviour
         // held before is kept.
         if (savedGames.Length > 0)
         {
-            Content.Started = new PictureSet("Started", PictureSetType.STARTED);
-            Content.Completed = new PictureSet("Completed", PictureSetType.COMPLETED);
+            Content.Started = new PictureSet(Content.StartedAlias, PictureSetType.STARTED);
+            Content.Completed = new PictureSet(Content.CompletedAlias, PictureSetType.COMPLETED);
 
             foreach (SavedGameFile savefile in savedGames)
             {

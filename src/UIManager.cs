@@ -798,7 +798,6 @@ public class UIManager : MonoBehaviour {
 
 	private IEnumerator PageReopen(string code, bool needRebuild) {
 
-		string localCode = code;
 		// Wait until the hide animation has finished. OnPageHidden is what sets packagesVisible
 		// back to true, so this loop cannot end before it runs, even though RebuildPackage has
 		// already cleared locked.
@@ -817,7 +816,7 @@ public class UIManager : MonoBehaviour {
 		// _isPackageRebuild is still true.
 		yield return new WaitForSeconds(2f);
 
-		PackageWasClicked(localCode, false, needRebuild, screen);
+		PackageWasClicked(code, false, needRebuild, screen);
 
 		// needMoveToEnd is restored only after the reopen. isUserCompleteSeeVideo clears it first
 		// so that the rebuilt page keeps its position instead of jumping to the image of the day.
@@ -888,7 +887,7 @@ public class UIManager : MonoBehaviour {
 	private bool MovePackageToEnd(string code, GameObject page){
 		// "Started" and "Completed" are handled as special aliases and never move. Any exception
 		// while looking up the set leaves the page unmoved and shown normally.
-		if (!"Started".Equals(code)&&!"Completed".Equals(code)) {
+		if (!Content.StartedAlias.Equals(code)&&!Content.CompletedAlias.Equals(code)) {
 			try{
 				PictureSet set = Content.GetPictureSet(code);
 				List<Picture> pictures = set.Pictures.ToList();
@@ -899,8 +898,8 @@ public class UIManager : MonoBehaviour {
 					// Jump to the image of the day only when the last used picture belongs to
 					// another set. Otherwise setGameIndex restores that picture's position.
 					if(Content.LastUsed ==null || (Content.LastUsed != null && !set.Alias.Equals(Content.LastUsed.PictureSetAlias))){
-						ScrollHorizontalSnap	srcoll = page.GetComponentInChildren<ScrollHorizontalSnap>();
-						srcoll.JumpToScreen(imageOfTheDayPicture.ImageFileIndex + 1, true);
+						ScrollHorizontalSnap	scroll = page.GetComponentInChildren<ScrollHorizontalSnap>();
+						scroll.JumpToScreen(imageOfTheDayPicture.ImageFileIndex + 1, true);
 						return false;
 					}
 				}
@@ -1004,7 +1003,6 @@ public class UIManager : MonoBehaviour {
 		}
 		grid.cellWidth = childSize.x + cellPadding.x;
 		grid.cellHeight = childSize.y + cellPadding.y;
-		int hCenter = fieldSize;
 		grid.maxPerLine = maxPerLine;
 		grid.animateSmoothly = false;
 		grid.Reposition();
