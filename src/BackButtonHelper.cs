@@ -177,8 +177,8 @@ public class BackButtonHelper : MonoBehaviour
                 BackButtonHelper.CurrentState = BackButtonHelper.BACK_BUTTON_STATE.EXIT;
                 break;
             case (int)GlobalConst.SceneName.LevelScene:
-                // In the puzzle scene a feature flag chooses between the quit dialog and going straight
-                // back.
+                // In the puzzle scene a feature flag chooses between the quit dialog and going
+                // straight back.
                 if (FeatureManager.IsShowQuitDialog())
                     BackButtonHelper.CurrentState = BackButtonHelper.BACK_BUTTON_STATE.OPEN_QUIT_DIALOG;
                 else

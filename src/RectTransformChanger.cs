@@ -44,8 +44,8 @@ public class RectTransformChanger : MonoBehaviour
         {
             ChangeBottomPositionWithADS();
             IsAds = (!AdsDestroyer.isNoAdsPurchased());
-            // With no-ads bought, the offset is 0 in the menu scene and 0.14 in other scenes; otherwise
-            // it is the ad fraction.
+            // With no-ads bought, the offset is 0 in the menu scene and 0.14 in other scenes;
+            // otherwise it is the ad fraction.
             changeOffsetMin(AdsDestroyer.isNoAdsPurchased() ? (Application.loadedLevel == (int)GlobalConst.SceneName.StartScene ? 0 : 0.14f) : bottomPositionWithAds);
         }
     }

@@ -77,7 +77,7 @@ namespace DLC
 							// Subscription banners are hidden once the player has an active
 							// subscription.
 							if( !banner.isForSubscription || (banner.isForSubscription && !SubscriptionItem.IsPurchasedActive) ) {
-								result.Add(Content.GetBanner(id));
+								result.Add(banner);
 							}
 						}
 					}
